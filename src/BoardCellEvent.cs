@@ -1,0 +1,3 @@
+public class BoardCellEvent : UnityEngine.Events.UnityEvent<BoardCell, object>
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DorteRia
+{
+    public class Game : SingletonForGameObject<Game>
+    {
+    }
+}

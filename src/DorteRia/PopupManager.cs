@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DorteRia
+{
+	public class PopupManager
+						: PopupSingletonForGameObject<PopupManager, AbstractPopup>
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace DorteRia
+{
+	public class Table_Base
+	{
+		public virtual void Init()
+		{
+
+		}
+ 
+	}
+ 
+}

@@ -1,0 +1,9 @@
+public class SpecialBlockPropertyBase : BlockPropertyBase
+{
+    public bool isActivatableByDoubleClick;
+    public bool isPostAffect;
+
+    public SpecialBlockPropertyBase()
+    {
+    }
+}

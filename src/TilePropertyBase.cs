@@ -1,0 +1,4 @@
+public class TilePropertyBase : BoardObjectPropertyBase
+{
+	public TilePropertyBase() { }
+}
