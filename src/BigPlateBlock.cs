@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DorteRia.PuzzleBubble;
 using UnityEngine;
 
 public class BigPlateBlock : BlockBase

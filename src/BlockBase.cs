@@ -875,7 +875,7 @@ public class BlockBase : AbstractBlockObject {
         SetInvincibleState(timer);
     }
 
-    public virtual void SetPop(bool affectnear_ , bool byskill_=false) {
+    public virtual void SetPop(bool affectnear_ = false, bool byskill_=false) {
         if(_enumGeneralState == E_BlockState.POPPING) {
             return;
         }
@@ -1031,7 +1031,7 @@ public class BlockBase : AbstractBlockObject {
         SetSwapState();
     }
 
-    public void SetMoveToMyBoardCellPosition(float initialspeed_ , float acceleration_) {
+    public void SetMoveToMyBoardCellPosition(float initialspeed_ , float acceleration_ = 0) {
         SetCustomTargetMove(new Vector2(boardcell.displayX , boardcell.displayY) , initialspeed_ , acceleration_ , 0);
     }
 
@@ -1164,7 +1164,7 @@ public class BlockBase : AbstractBlockObject {
         SetDropMState();
     }
 
-    public void SetCustomTargetMove(Vector2 targetpoint_ , float initialspeed_ , float acceleration_ , float delay = 0) {
+    public void SetCustomTargetMove(Vector2 targetpoint_ , float initialspeed_ , float acceleration_ = 0, float delay = 0) {
         _v2CustomTargetPosition = targetpoint_;
         _fMovingSpeed = initialspeed_;
         _fCustomAcceleration = acceleration_;
@@ -1447,20 +1447,20 @@ public class BlockBase : AbstractBlockObject {
     }
     protected virtual void PlayMakeSound()
     {
-        if (_property.SFX_MAKE == E_SFXType.NONE)
+        if (_property.SFX_MAKE == E_SoundType.NONE)
             return;
         GameSoundManager.Instance.PlaySFX(_property.SFX_MAKE);
     }
     protected virtual void PlayPopSound()
     {
-        if (_property.SFX_POP == E_SFXType.NONE)
+        if (_property.SFX_POP == E_SoundType.NONE)
             return;
         GameSoundManager.Instance.PlaySFX(_property.SFX_POP);
     }
 
     protected virtual void PlayBounceSound()
     {
-        if (_property.SFX_BOUNCE == E_SFXType.NONE)
+        if (_property.SFX_BOUNCE == E_SoundType.NONE)
             return;
         GameSoundManager.Instance.PlaySFX(_property.SFX_BOUNCE);
     }

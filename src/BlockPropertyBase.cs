@@ -1,4 +1,3 @@
-using DorteRia.PuzzleBubble;
 using UnityEngine;
 
 public class BlockPropertyBase : BoardObjectPropertyBase

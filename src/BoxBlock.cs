@@ -1,5 +1,4 @@
 using DorteRia;
-using DorteRia.PuzzleBubble;
 using UnityEngine;
 
 public class BoxBlock : BlockBase

@@ -1,5 +1,4 @@
 using DorteRia;
-using DorteRia.PuzzleBubble;
 
 public class BringdownBlock : BlockBase
 {

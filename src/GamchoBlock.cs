@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DorteRia;
-using DorteRia.PuzzleBubble;
 using UnityEngine;
 
 public class GamchoBlock : BlockBase

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using EnumCollections;
 
 public class GameBoardManager : DorteRia.Singleton<GameBoardManager> {
 
@@ -147,7 +146,7 @@ public class GameBoardManager : DorteRia.Singleton<GameBoardManager> {
 		return tile;
 	}
 
-	public TileLayeredBase AllocTileLayeredBase( E_TileLayeredType type_, GameBoardObjectParameter param_ ) {
+	public TileLayeredBase AllocTileLayeredBase( E_TileLayeredType type_, GameBoardObjectParameter param_ = null ) {
 		TileLayeredBase tileLayeredBase = null;
 		switch ( type_ ) {
 			case E_TileLayeredType.GRASS:
@@ -166,7 +165,7 @@ public class GameBoardManager : DorteRia.Singleton<GameBoardManager> {
 		return tileLayeredBase;
 	}
 
-	public BlockBase AllocBlock( E_Blocktype type_, GameBoardObjectParameter param_ ) {
+	public BlockBase AllocBlock( E_Blocktype type_, GameBoardObjectParameter param_ = null ) {
 		BlockBase block = null;
 		switch ( type_ ) {
 			case E_Blocktype.NORMAL:		block = new NormalBlock();			break;

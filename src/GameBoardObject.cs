@@ -1,5 +1,4 @@
 using UnityEngine;
-using EnumCollections;
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;

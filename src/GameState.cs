@@ -399,7 +399,7 @@ public class GameState : SingletonForGameObject<GameState>
         }
     }
 
-    public bool CheckCompleteTileLayered(E_TileLayeredType type_, int color_)
+    public bool CheckCompleteTileLayered(E_TileLayeredType type_, int color_ = -1)
     {
         foreach (var _target in collectTargets)
         {
@@ -418,7 +418,7 @@ public class GameState : SingletonForGameObject<GameState>
 
         return true;//기타 이런 부분은 다 true 처리
     }
-    public int GetCurrnetTileLayeredCount(E_TileLayeredType type_, int color_)
+    public int GetCurrnetTileLayeredCount(E_TileLayeredType type_, int color_ = -1)
     {
         foreach (var _target in collectTargets)
         {
@@ -431,7 +431,7 @@ public class GameState : SingletonForGameObject<GameState>
         return 0;
     }
 
-    public bool CheckCompleteCollectMission(E_MissionType type_, int color_)
+    public bool CheckCompleteCollectMission(E_MissionType type_, int color_ = -1)
     {
         foreach (var _target in collectTargets)
         {
@@ -451,7 +451,7 @@ public class GameState : SingletonForGameObject<GameState>
         return true;//기타 이런 부분은 다 true 처리
     }
 
-    public int GetCurrnetCollectMissionCount(E_MissionType type_, int color_)
+    public int GetCurrnetCollectMissionCount(E_MissionType type_, int color_ = -1)
     {
         foreach (var _target in collectTargets)
         {

@@ -1,7 +1,6 @@
 using DorteRia;
 using UnityEngine;
 using System.Collections.Generic;
-using DorteRia.CookPool;
 using JetBrains.Annotations;
 using Spine.Unity;
 

@@ -1,5 +1,4 @@
 using DorteRia;
-using DorteRia.Ingame;
 using Spine;
 using UnityEngine;
 

@@ -70,9 +70,9 @@ namespace DorteRia
 
             _currentFBID = INITIAL_ID;
 
-            if (FB.IsLoggedIn && AccessToken.CurrentAccessToken != null)
+            if (FB.IsLoggedIn && Facebook.Unity.AccessToken.CurrentAccessToken != null)
             {
-                _currentFBID = AccessToken.CurrentAccessToken.UserId;
+                _currentFBID = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
             }
 
             if (PlayerPrefs.HasKey("ADID"))

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DorteRia.Game.UI;
-using DorteRia.Game.Data;
 using UnityEngine;
 using DorteRia;
 

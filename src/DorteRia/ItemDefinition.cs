@@ -9,6 +9,7 @@ namespace DorteRia
 		public const int ITEM_GROUP_TIMELIMIT_ITEM				=3;
 		public const int ITEM_GROUP_MOVE						=4;
 		public const int ITEM_GROUP_LIFE						=5;
+		public static class E_ITEM_GROUP { public const int ITEM = ITEM_GROUP_INGAME_ITEM; }
 		
 		public const int ITEM_IDX_SINGLE_HAMMER					=11;
 		public const int ITEM_IDX_CROSS_HAMMER					=12;

@@ -442,7 +442,7 @@ namespace DorteRia
                 goFacebook.GetComponent<Button>().interactable = false;
                 goPlay.GetComponent<Button>().interactable = false;
 
-                AccessToken token = AccessToken.CurrentAccessToken;
+                Facebook.Unity.AccessToken token = Facebook.Unity.AccessToken.CurrentAccessToken;
 
                 SingletonForGameObject<CoverManager>.Instance.ShowImmediately( CoverManager.E_Type.WAIT_PACKET, true );
                 SingletonForGameObject<DataSyncManager>.Instance.OnFacebookAccountConnected( token.UserId, UpdateDataComplete );

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DorteRia.Game.UI;
-using DorteRia.Util;
 
 namespace DorteRia
 {

@@ -189,7 +189,7 @@ namespace DorteRia
                         
                         if (!SingletonForGameObject<LifeManager>.Instance.IsFreeChargeMax())
                         {
-                            SingletonForGameObject<LifeManager>.Instance.Increase();
+                            SingletonForGameObject<LifeManager>.Instance.Increase(1);
                         }
                         Singleton<LocalPushManager>.Instance.SetLifeFullLocalPush();
                         GameClear();

@@ -5,7 +5,6 @@ using System.Text;
 using System;
 using System.IO;
 using BestHTTP;
-using DorteRia.PopupSystem;
 
 namespace DorteRia
 {
@@ -102,7 +101,7 @@ namespace DorteRia
 
         HTTPRequest SendPacketToServer(string strData_, string strURI_, E_Packet ePacket_)
         {
-            HTTPRequest request = GetHttpRequest(Utility.UseStringBuilder("{0}{1}", "https://star-trailer.example/v1", strURI_));
+            HTTPRequest request = GetHttpRequest(Utility.UseStringBuilder("{0}{1}", Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://star-trailer.example/v1", strURI_));
             _listUseRequest.Add(request);
 
             request.SetHeader("Content-Type", "application/json");
@@ -631,7 +630,7 @@ namespace DorteRia
 
             var originJewel = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.credit;
             
-            SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.EarnJewel(productSpec.jewel_amount);
+            SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.EarnJewel(productSpec.jewel_amount, true);
             SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.UpdatePayInfo(resData.user.pay_total, resData.user.pay_cnt, resData.user.pay_date);
 
             SingletonForGameObject<LobbyUIManager>.Instance.OnConsumeJewel();

@@ -82,7 +82,7 @@ namespace DorteRia
                 }
             }
 
-            uiTopJewelBar.SetValue(DataManager.Instance.GetUserData().basicUserData.credit, bLerp: false);
+            uiTopJewelBar.SetValue(DataManager.Instance.GetUserData().basicUserData.credit, ani: false);
             uiTopJewelBar.panel.transform.localPosition = _jewelHomePos + 100f * Utils.v3Up;
 
             tfPrice.text = DataManager.Instance.GetSpecData().optionSpecData.price_five_move.ToString();
@@ -302,7 +302,7 @@ namespace DorteRia
                 ++GameConfig.NUMBER_OF_MOVE_PURCHASED;
                 SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.ConsumeJewel(price);					
                 SoundManager.Instance.sfx.Play(E_SFX.st_sfx_common_feedback_positive);
-                uiTopJewelBar.SetValue(DataManager.Instance.GetUserData().basicUserData.credit, bLerp: true);
+                uiTopJewelBar.SetValue(DataManager.Instance.GetUserData().basicUserData.credit, ani: true);
 
                 SoundManager.Instance.bgm.Play((E_BGM)(DataManager.Instance.GetUserData().basicUserData.gid%2 == 0 ? 1 : 2));
 
@@ -372,7 +372,7 @@ namespace DorteRia
             _actorAni.SetActive(true);
             _slateAni.SetActive(true);
             uiTopJewelBar.gameObject.SetActive(true);
-            uiTopJewelBar.SetValue(DataManager.Instance.GetUserData().basicUserData.credit, bLerp: false);
+            uiTopJewelBar.SetValue(DataManager.Instance.GetUserData().basicUserData.credit, ani: false);
         }
 
         void OnClickCancel()

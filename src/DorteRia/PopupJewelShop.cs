@@ -173,7 +173,7 @@ namespace DorteRia
 
         protected override void OnHide()
         {
-            LobbyUIManager.Instance.ShowSlideShow();
+            LobbyUIManager.Instance.ShowSlideShow(true);
             base.OnHide();
 
             if (_onClose != null)

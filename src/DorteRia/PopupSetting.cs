@@ -177,7 +177,7 @@ namespace DorteRia
             goDummy.SetActive(true);   
 
             if (FB.IsInitialized && FB.IsLoggedIn)
-                StartCoroutine(GetFBPicture(AccessToken.CurrentAccessToken.UserId));
+                StartCoroutine(GetFBPicture(Facebook.Unity.AccessToken.CurrentAccessToken.UserId));
         }
 
         public IEnumerator GetFBPicture(string facebookId)
@@ -233,7 +233,7 @@ namespace DorteRia
         {
             if (FB.IsLoggedIn)
             {
-                AccessToken token = AccessToken.CurrentAccessToken;
+                Facebook.Unity.AccessToken token = Facebook.Unity.AccessToken.CurrentAccessToken;
                 SingletonForGameObject<DataSyncManager>.Instance.OnFacebookAccountConnected(token.UserId, UpdateDataComplete);
             }
         }

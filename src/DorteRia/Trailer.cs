@@ -1,4 +1,3 @@
-using BridgeStructs;
 using DG.Tweening;
 using System;
 using System.Collections;

@@ -1,0 +1,78 @@
+// The scene builders: what the missing scene files held, as blank placeholders around the real components.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using static Host.Placeholders;
+
+namespace Host
+{
+	public static class Scenes
+	{
+		public static void Register()
+		{
+			SceneManager.RegisterSceneBuilder("Container", Container);
+			SceneManager.RegisterSceneBuilder("Loader", Loader);
+			foreach (var name in new[] { "Prologue", "Lobby", "Roadmap", "Reconnect" })
+				SceneManager.RegisterSceneBuilder(name, () => Root(name, null));
+			SceneManager.RegisterSceneBuilder("IngameScene", () => Root("IngameScene", null, "Game"));
+		}
+
+		// The scene's root object [0] carrying the component named like the scene.
+		static GameObject Root(string name, Action<GameObject> wire, params string[] more)
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.AddComponent(T(name));
+			foreach (var m in more) go.AddComponent(T(m));
+			Fill(go);
+			wire?.Invoke(go);
+			go.SetActive(true);
+			return go;
+		}
+
+		// A child with the given components, each filled.
+		static GameObject Make(GameObject parent, string name, params Type[] components)
+		{
+			var go = Child(parent, name);
+			foreach (var t in components) Add(go, t);
+			return go;
+		}
+
+		static void Container()
+		{
+			Root("Container", go => {
+				var c = go.GetComponent<DorteRia.Container>();
+				Add(c.loadingUI, T("CoverManager"));
+				Add<CanvasGroup>(c.lobbyUI);
+				foreach (var ui in new[] { c.lobbyUI, c.gameUI, c.loadingUI }) {
+					Add<Canvas>(ui);
+					ui.layer = LayerMask.NameToLayer("UI");
+				}
+			}, "ResourceManager", "SoundManager", "IconBinder", "CommonEffectManager", "CommonResource");
+		}
+
+		static void Loader()
+		{
+			Root("Loader", go => {
+				var l = go.GetComponent<DorteRia.Loader>();
+				Add<RectTransform>(l.bar);
+				Add<Button>(l.goPlay);
+				Add<Button>(l.goFacebook);
+				Make(l.goFacebook, "icon");
+				Make(l.goFacebook, "label", T("LocalizationText"));
+				var menu = Make(l.goSetting, "ExtendedMenu");
+				Make(menu, "Background", typeof(Image));
+				foreach (var name in new[] { "BGM", "SFX" }) {
+					var b = Make(menu, name, typeof(Button), typeof(CanvasGroup));
+					Make(b, "On");
+					Make(b, "Off");
+				}
+				Make(l.goSetting, "ClosedMenu", typeof(Button));
+				Add<CanvasGroup>(l.goSetting);
+				Add(l.goSetting, T("UILoaderSetting"));
+			});
+		}
+	}
+}

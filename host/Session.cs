@@ -1,0 +1,83 @@
+// Loads the first scene, runs frames and carries out the typed commands.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static class Session
+	{
+		public static void Start()
+		{
+			Scenes.Register();
+			SceneManager.LoadScene("Container", LoadSceneMode.Single);
+			EngineLoop.RunFrame();
+		}
+
+		public static void RunSeconds(float seconds)
+		{
+			int frames = Mathf.CeilToInt(seconds * 60f);
+			for (int i = 0; i < frames; i++) EngineLoop.RunFrame();
+		}
+
+		// Returns false on quit.
+		public static bool Execute(string line, TextWriter output)
+		{
+			var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
+			output.WriteLine("> " + line.Trim());
+			switch (parts[0]) {
+				case "run": RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture)); break;
+				case "click": Click(string.Join(" ", parts.Skip(1)), output); break;
+				case "press": Mouse(parts, true, true, false); break;
+				case "move": Mouse(parts, false, true, false); break;
+				case "release": Mouse(parts, false, false, true); break;
+				case "key": Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)); EngineLoop.RunFrame(); break;
+				case "type": Type(parts[1], parts.Length > 2 ? parts[2] : "", output); break;
+				case "look": Look.Print(output); break;
+				case "quit": return false;
+				default: output.WriteLine("unknown command: " + parts[0]); break;
+			}
+			return true;
+		}
+
+		static void Mouse(string[] parts, bool down, bool held, bool up)
+		{
+			var args = string.Join(" ", parts.Skip(1)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			var pos = new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0f);
+			Input.SetMouse(pos, down, held, up);
+			EngineLoop.RunFrame();
+		}
+
+		// The topmost (last found) active object so named, or whose path ends with the name.
+		public static T Find<T>(string name) where T : Component
+		{
+			T found = null;
+			foreach (var c in Look.Active<T>()) {
+				if (c.gameObject.name == name || Look.PathOf(c.transform).EndsWith("/" + name)) found = c;
+			}
+			return found;
+		}
+
+		static void Click(string name, TextWriter output)
+		{
+			var button = Find<Button>(name);
+			if (button == null) { output.WriteLine("no active button " + name); return; }
+			if (!button.interactable || !button.enabled) { output.WriteLine("button " + name + " is not interactable"); return; }
+			button.onClick.Invoke();
+			EngineLoop.RunFrame();
+		}
+
+		static void Type(string name, string text, TextWriter output)
+		{
+			var field = Find<InputField>(name);
+			if (field == null) { output.WriteLine("no active input field " + name); return; }
+			field.text = text;
+			EngineLoop.RunFrame();
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class ConfigResData
+	{
+		public int version;
+		public int force_update;
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class FurnitureGetResData
+	{
+		public int stage;
+		public uint flag;
+		public string ptype;
+		public int script_start;
+		public int script_end;
+	}
+}

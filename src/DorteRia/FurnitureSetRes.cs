@@ -1,0 +1,11 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class FurnitureSetRes
+	{
+		public int error;
+		public FurnitureParamSpec[] furniture;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class IngameItemUserParamSpec
+	{
+		public int item_id;
+		public int cnt;
+	}
+}

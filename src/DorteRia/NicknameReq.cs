@@ -1,0 +1,10 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public struct NicknameReq
+	{
+		public string nickname;
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class NicknameRes
+	{
+		public int error;
+	}
+}

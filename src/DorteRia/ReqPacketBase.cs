@@ -1,0 +1,9 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class ReqPacketBase
+	{
+	}
+}

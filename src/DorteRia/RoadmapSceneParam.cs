@@ -1,0 +1,5 @@
+namespace DorteRia {
+	public class RoadmapSceneParam : BaseSceneParam {
+		public bool fromClear;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class ShopBoosterRes
+	{
+		public int error;
+		public BoosterUserParamSpec booster;
+	}
+}

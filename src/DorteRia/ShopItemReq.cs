@@ -1,0 +1,13 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public struct ShopItemReq
+	{
+		public int uid;
+		public int item_id;
+		public int cnt;
+		public int jewel;
+	}
+}

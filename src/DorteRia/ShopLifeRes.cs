@@ -1,0 +1,10 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class ShopLifeRes
+	{
+		public int error;
+	}
+}

@@ -1,0 +1,14 @@
+namespace DorteRia
+{
+	public enum Side
+	{
+		Right,
+		Left,
+		Top,
+		Bottom,
+		RightTop,
+		RightBottom,
+		LeftTop,
+		LeftBottom,
+	}
+}

@@ -1,0 +1,11 @@
+namespace DorteRia
+{
+	public enum SlideType
+	{
+		NONE,
+		UP,
+		DOWN,
+		LEFT,
+		RIGHT
+	}
+}

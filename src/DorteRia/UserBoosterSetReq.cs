@@ -1,0 +1,10 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public struct UserBoosterSetReq
+	{
+		public BoosterUserParamSpec[] booster;
+	}
+}

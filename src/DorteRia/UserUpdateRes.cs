@@ -1,0 +1,10 @@
+using System;
+
+namespace DorteRia
+{
+	[Serializable]
+	public class UserUpdateRes
+	{
+		public int error;
+	}
+}

@@ -1,0 +1,7 @@
+public enum E_BlockLayeredState
+{
+	STABLE = 0,
+	POPPING,
+	INVINCIBLE,
+	READYTODISPOSE,
+}

@@ -1,0 +1,7 @@
+public enum E_BlockMovingState
+{
+	IDLE = 0,
+	DROPPING,
+	BOUNCING,
+	CUSTOMTARGET,
+}

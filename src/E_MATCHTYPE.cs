@@ -1,0 +1,13 @@
+// HintModule.SetCurrentHint shows the hint of the lowest value: the strongest move first
+public enum E_MATCHTYPE
+{
+	COMBINATION_DOUBLEWILD = 0,
+	COMBINATION_WILD_BOMB,
+	COMBINATION_DOUBLEBOMB,
+	COMBINATION_WILD_NORMAL,
+	NORMAL_WILD,
+	NORMAL_BOMB,
+	NORMAL_LINE,
+	NROMAL_PLANE,
+	NORMAL,
+}

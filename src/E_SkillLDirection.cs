@@ -1,0 +1,7 @@
+public enum E_SkillLDirection
+{
+	NORTH,
+	EAST,
+	SOUTH,
+	WEST,
+}

@@ -1,0 +1,6 @@
+public enum E_TileLayeredState
+{
+	STABLE = 0,
+	POPPING,
+	READYTODISPOSE,
+}

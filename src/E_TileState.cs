@@ -1,0 +1,6 @@
+public enum E_TileState
+{
+	STABLE = 0,
+	WAITFOREXTERNALSIGNAL,
+	READYTODISPOSE,
+}

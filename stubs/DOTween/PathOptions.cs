@@ -1,0 +1,7 @@
+// Stand-in for DOTween's DG.Tweening.Plugins.Options.PathOptions (no options are set here).
+namespace DG.Tweening.Plugins.Options
+{
+	public class PathOptions
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for DOTween's DG.Tweening.RotateMode.
+namespace DG.Tweening
+{
+	public enum RotateMode
+	{
+		Fast
+	}
+}
