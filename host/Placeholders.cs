@@ -94,9 +94,22 @@ namespace Host
 			return false;
 		}
 
+		// Prefabs are kept under an inactive holder, as assets outside the scenes: they do not run, their copies do.
+		static GameObject holder;
+
+		public static GameObject Prefab(string name)
+		{
+			if (holder == null) {
+				holder = new GameObject("[Prefabs]");
+				holder.SetActive(false);
+				UnityEngine.Object.DontDestroyOnLoad(holder);
+			}
+			return Child(holder, name);
+		}
+
 		static Component Placeholder(Component owner, string name, Type type, int depth)
 		{
-			var go = Child(owner.gameObject, name);
+			var go = name.StartsWith("prefab") ? Prefab(name) : Child(owner.gameObject, name);
 			if (type == typeof(Transform)) return go.transform;
 			var c = go.GetComponent(type) ?? go.AddComponent(type);
 			Fill(c, depth + 1);

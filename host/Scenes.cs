@@ -46,11 +46,48 @@ namespace Host
 				var c = go.GetComponent<DorteRia.Container>();
 				Add(c.loadingUI, T("CoverManager"));
 				Add<CanvasGroup>(c.lobbyUI);
+				var lobbyUI = (DorteRia.LobbyUIManager)Add(c.lobbyUI, T("LobbyUIManager"));
+				Add<RectTransform>(lobbyUI.uiBottomTrailerProgress.goGauge).sizeDelta = new Vector2(300, 40);
 				foreach (var ui in new[] { c.lobbyUI, c.gameUI, c.loadingUI }) {
 					Add<Canvas>(ui);
 					ui.layer = LayerMask.NameToLayer("UI");
 				}
+				var sound = go.GetComponent<DorteRia.SoundManager>();
+				sound.arrBGM = Clips<DorteRia.E_BGM>();
+				sound.arrSFX = Clips<DorteRia.E_SFX>();
+				go.GetComponent<DorteRia.ResourceManager>().arrResouce = Enum.GetNames(typeof(DorteRia.E_Resource)).Select(Resource).ToArray();
 			}, "ResourceManager", "SoundManager", "IconBinder", "CommonEffectManager", "CommonResource");
+		}
+
+		static AudioClip[] Clips<E>() where E : Enum
+		{
+			return Enum.GetNames(typeof(E)).Select(n => new AudioClip { name = n }).ToArray();
+		}
+
+		// The prefab of an E_Resource entry, carrying the components the code gets from it (jobs.md 4.2).
+		static GameObject Resource(string name)
+		{
+			var go = Prefab(name);
+			var own = T(name == "PopupIngameNoPossibleMoves" ? "PopupNoPossibleMove" : name);
+			if (own != null && typeof(Component).IsAssignableFrom(own)) Add(go, own);
+			if (name.StartsWith("Popup")) Add<CanvasGroup>(go);
+			if (name == "GameRetryBoard") Add<CanvasGroup>(go);
+			if (name.StartsWith("NEWPOP_") || name.StartsWith("eff_")) Add<ParticleSystem>(go);
+			if (name.StartsWith("Furniture_")) {
+				Add(go, T("LongClickButton"));
+				Add<Animator>(go);
+				foreach (var style in new[] { "A", "B", "C" }) Make(go, style);
+			}
+			else if (name.StartsWith("Partner_") || name.StartsWith("POPUP_") || name == "Jennifer") {
+				Add<MeshRenderer>(go);
+				Add<Spine.Unity.SkeletonAnimation>(go);
+			}
+			else if (name.ToUpperInvariant() == name && !name.StartsWith("NEWPOP_")) {
+				Add<MeshRenderer>(go);
+				Add<Spine.Unity.SkeletonAnimation>(go);
+				Add<Animator>(go);
+			}
+			return go;
 		}
 
 		static void Loader()

@@ -18,10 +18,19 @@ namespace Host
 			EngineLoop.RunFrame();
 		}
 
+		// Frames are paced like a player's (60 a second, HOST_SPEED times faster), so that
+		// answers from outside (the network check, the server) arrive in the game time they would.
+		static readonly double Speed = double.TryParse(Environment.GetEnvironmentVariable("HOST_SPEED"), NumberStyles.Float, CultureInfo.InvariantCulture, out var s) && s > 0 ? s : 1;
+
 		public static void RunSeconds(float seconds)
 		{
 			int frames = Mathf.CeilToInt(seconds * 60f);
-			for (int i = 0; i < frames; i++) EngineLoop.RunFrame();
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			for (int i = 0; i < frames; i++) {
+				EngineLoop.RunFrame();
+				var ahead = (i + 1) / 60.0 / Speed - clock.Elapsed.TotalSeconds;
+				if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			}
 		}
 
 		// Returns false on quit.

@@ -25,7 +25,6 @@ namespace DorteRia
 		public static void SetString(string strKey_, string strValue_)
 		{
 			PlayerPrefs.SetString(strKey_, strValue_);
-			PlayerPrefs.Save();
 		}
 
 		public static int GetInt(string strKey_, int nDefault_ = 0)
@@ -36,7 +35,6 @@ namespace DorteRia
 		public static void SetInt(string strKey_, int nValue_)
 		{
 			PlayerPrefs.SetInt(strKey_, nValue_);
-			PlayerPrefs.Save();
 		}
 	}
 }

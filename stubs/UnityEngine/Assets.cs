@@ -20,10 +20,7 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
 	}
 
 	public class TextAsset : Object
@@ -49,10 +46,8 @@ namespace UnityEngine
 	public class WWW : CustomYieldInstruction
 	{
 		public WWW(string url) {
-			this.url = url;
 		}
 
-		public string url { get; }
 		public bool isDone => true;
 		public Texture2D texture => new Texture2D(2, 2);
 		public override bool keepWaiting => false;

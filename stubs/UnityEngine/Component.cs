@@ -27,7 +27,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _gameObject.GetComponentsInChildren(type, includeInactive);
-		public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
 		public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
 	}
@@ -78,8 +77,5 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Invokes.Cancel(this, null);
 		public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-		public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

@@ -31,10 +31,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
@@ -129,8 +125,6 @@ namespace UnityEngine
 				return op.isDone;
 			case Coroutine other:
 				return other.done && !other.stopped;
-			case WaitForEndOfFrame _:
-				return false;
 			default:
 				return true;
 			}
@@ -143,12 +137,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void RunEndOfFrame() {
-			foreach (Coroutine co in running.ToArray()) {
-				if (!co.done && co.waitFor is WaitForEndOfFrame) Step(co);
-			}
-			running.RemoveAll(co => co.done);
-		}
+		internal static void Cleanup() => running.RemoveAll(co => co.done);
 
 		internal static void Clear() => running.Clear();
 	}

@@ -15,7 +15,7 @@ namespace UnityEngine
 		internal static int suspended;
 		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-		// One frame: scene loads, Start, FixedUpdate steps, Update, Invoke, coroutines, LateUpdate, end of frame, destroys.
+		// One frame: scene loads, Start, FixedUpdate steps, Update, Invoke, coroutines, LateUpdate, destroys.
 		public static void RunFrame() {
 			gameObjects.RemoveAll(g => g.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
@@ -35,7 +35,7 @@ namespace UnityEngine
 			Invokes.Run();
 			Coroutines.Run();
 			CallAll(snapshot, "LateUpdate");
-			Coroutines.RunEndOfFrame();
+			Coroutines.Cleanup();
 			RunDestroys();
 			Input.EndFrame();
 			Time.Advance();
@@ -235,9 +235,6 @@ namespace UnityEngine
 			}
 			timers.RemoveAll(t => t.cancelled);
 		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name) =>
-			timers.Exists(t => t.owner == (object)owner && t.name == name && !t.cancelled);
 
 		internal static void Run() {
 			foreach (Timer t in timers.ToArray()) {

@@ -141,15 +141,6 @@ namespace UnityEngine
 			return list;
 		}
 
-		public T GetComponentInParent<T>() {
-			for (Transform t = transform; t != null; t = t.parent) {
-				if (!t.gameObject.activeInHierarchy) continue;
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default;
-		}
-
 		public void SendMessage(string methodName) => SendMessage(methodName, null, false);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, true);
 

@@ -27,7 +27,7 @@ namespace UnityEngine
 				for (Type t = objectType; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType) chain.Insert(0, t);
 				foreach (Type t in chain) {
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-						if (f.IsInitOnly || f.IsNotSerialized) continue;
+						if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 						if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 						if (!Serializable(f.FieldType)) continue;
 						members.Add(f);
@@ -51,7 +51,7 @@ namespace UnityEngine
 				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Element(t.GetGenericArguments()[0]);
 				if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
 				if (t.Namespace == "UnityEngine" && t.IsValueType) return true;
-				return t.IsSerializable && !t.IsGenericTypeDefinition && !(t.Namespace ?? "").StartsWith("System");
+				return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericTypeDefinition && !(t.Namespace ?? "").StartsWith("System");
 			}
 
 			static bool Element(Type t) => !t.IsArray && !(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) && Serializable(t);

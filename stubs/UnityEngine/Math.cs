@@ -11,9 +11,6 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
 		public static Vector2 zero => new Vector2(0f, 0f);
-		public static Vector2 one => new Vector2(1f, 1f);
-		public static Vector2 up => new Vector2(0f, 1f);
-		public static Vector2 right => new Vector2(1f, 0f);
 
 		public float magnitude => (float)Math.Sqrt(x * x + y * y);
 		public float sqrMagnitude => x * x + y * y;
@@ -27,7 +24,6 @@ namespace UnityEngine
 
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 
 		public static float Angle(Vector2 from, Vector2 to) {
 			float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
@@ -63,7 +59,6 @@ namespace UnityEngine
 
 		public Vector2Int(int x, int y) { this.x = x; this.y = y; }
 
-		public static Vector2Int zero => new Vector2Int(0, 0);
 
 		public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
 		public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
@@ -88,11 +83,8 @@ namespace UnityEngine
 		public static Vector3 zero => new Vector3(0f, 0f, 0f);
 		public static Vector3 one => new Vector3(1f, 1f, 1f);
 		public static Vector3 up => new Vector3(0f, 1f, 0f);
-		public static Vector3 down => new Vector3(0f, -1f, 0f);
-		public static Vector3 left => new Vector3(-1f, 0f, 0f);
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
-		public static Vector3 back => new Vector3(0f, 0f, -1f);
 
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
@@ -106,8 +98,6 @@ namespace UnityEngine
 
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
@@ -214,12 +204,6 @@ namespace UnityEngine
 
 		public static Color white => new Color(1f, 1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f, 1f);
-		public static Color clear => new Color(0f, 0f, 0f, 0f);
-		public static Color red => new Color(1f, 0f, 0f, 1f);
-		public static Color green => new Color(0f, 1f, 0f, 1f);
-		public static Color blue => new Color(0f, 0f, 1f, 1f);
-		public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
 		public static Color Lerp(Color a, Color b, float t) {
 			t = Mathf.Clamp01(t);
@@ -265,15 +249,7 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-		public Vector2 position => new Vector2(x, y);
-		public Vector2 size => new Vector2(width, height);
-		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-		public float xMin => x;
-		public float yMin => y;
-		public float xMax => x + width;
-		public float yMax => y + height;
 
-		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 
 		public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
 	}
@@ -303,11 +279,6 @@ namespace UnityEngine
 			Encapsulate(bounds.center + bounds.extents);
 		}
 
-		public bool Contains(Vector3 p) {
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-
 		public override string ToString() => $"Center: {_center}, Extents: {_extents}";
 	}
 
@@ -318,7 +289,6 @@ namespace UnityEngine
 
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public static class Mathf
@@ -326,23 +296,16 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 57.29578f;
-		public const float Epsilon = float.Epsilon;
-		public const float Infinity = float.PositiveInfinity;
 
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int v) => Math.Abs(v);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Sin(float f) => (float)Math.Sin(f);
-		public static float Cos(float f) => (float)Math.Cos(f);
-		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static float Round(float f) => (float)Math.Round(f);
-		public static int RoundToInt(float f) => (int)Math.Round(f);
-		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
@@ -351,11 +314,5 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) => v < min ? min : (v > max ? max : v);
 		public static float Clamp01(float v) => v < 0f ? 0f : (v > 1f ? 1f : v);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-		public static float MoveTowards(float current, float target, float maxDelta) =>
-			Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
-		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-		public static bool Approximately(float a, float b) =>
-			Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 	}
 }

@@ -18,9 +18,10 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+		static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
 
-		public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName);
+		// Unity's built-in layers; any other name is -1.
+		public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(Names, layerName);
 	}
 
 	public static class Resources

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object: names, ids, fake null, Destroy, DontDestroyOnLoad, Instantiate.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -41,11 +40,6 @@ namespace UnityEngine
 			EngineLoop.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj) {
-			if (IsNull(obj)) return;
-			EngineLoop.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (IsNull(go)) return;
@@ -58,51 +52,50 @@ namespace UnityEngine
 				if (!go.activeInHierarchy) continue;
 				if (go is T t) found.Add(t);
 				foreach (Component c in go.components) {
-					if (c is T tc && (!(c is Behaviour b) || b.enabled)) found.Add(tc);
+					if (c is T tc) found.Add(tc);
 				}
 			}
 			return found.ToArray();
 		}
 
-		public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null);
+		public static T Instantiate<T>(T original) where T : Object => Clone(original, null, null);
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null);
-
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object =>
-			Clone(original, parent, instantiateInWorldSpace, null);
+		// Under a parent the copy keeps its local placement.
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null);
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-			Clone(original, null, true, (position, rotation));
+			Clone(original, null, (position, rotation));
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-			Clone(original, parent, true, (position, rotation));
-
-		static T Clone<T>(T original, Transform parent, bool worldSpace, (Vector3 pos, Quaternion rot)? place) where T : Object {
+		static T Clone<T>(T original, Transform parent, (Vector3 pos, Quaternion rot)? place) where T : Object {
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
 			if (srcGo == null) return (T)CloneAsset(original);
 
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			GameObject copy = ObjectCloner.CopyTree(srcGo, map);
-			copy.name = srcGo.name + "(Clone)";
-			Transform src = srcGo.transform, dst = copy.transform;
-			if (place.HasValue) {
-				dst.SetParent(parent, false);
-				dst.position = place.Value.pos;
-				dst.rotation = place.Value.rot;
-			}
-			else if (parent != null) {
-				dst.SetParent(parent, false);
-				if (worldSpace) {
-					dst.position = src.position;
-					dst.rotation = src.rotation;
+			Transform src = srcGo.transform;
+			GameObject copy;
+			// No Awake until the whole copy is made and placed.
+			EngineLoop.suspended++;
+			try {
+				copy = ObjectCloner.CopyTree(srcGo, map);
+				copy.name = srcGo.name + "(Clone)";
+				Transform dst = copy.transform;
+				if (place.HasValue) {
+					dst.position = place.Value.pos;
+					dst.rotation = place.Value.rot;
+				}
+				else if (parent != null) {
+					dst.SetParent(parent, false);
+				}
+				else {
+					dst.localPosition = src.position;
+					dst.localRotation = src.rotation;
 				}
 			}
-			else {
-				dst.localPosition = src.position;
-				dst.localRotation = src.rotation;
+			finally {
+				EngineLoop.suspended--;
 			}
-			EngineLoop.RefreshTree(copy);
+			if (EngineLoop.suspended == 0) EngineLoop.RefreshTree(copy);
 			return (T)map[original];
 		}
 

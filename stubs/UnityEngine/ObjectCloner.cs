@@ -89,7 +89,7 @@ namespace UnityEngine
 				return nl;
 			}
 			if (v is Events.UnityEventBase) return Activator.CreateInstance(t, true);
-			if (t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System")) {
+			if (t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System")) {
 				object copy = RuntimeHelpers.GetUninitializedObject(t);
 				map[v] = copy;
 				for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType) {

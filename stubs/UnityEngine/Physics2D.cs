@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public Collider2D collider { get; internal set; }
 		public Transform transform => collider != null ? collider.transform : null;
-		public Vector2 point { get; internal set; }
 	}
 
 	public static class Physics2D
@@ -15,7 +14,7 @@ namespace UnityEngine
 				if (!go.activeInHierarchy) continue;
 				foreach (Component c in go.components) {
 					if (c is BoxCollider2D box && box.enabled && Contains(box, origin)) {
-						return new RaycastHit2D { collider = box, point = origin };
+						return new RaycastHit2D { collider = box };
 					}
 				}
 			}

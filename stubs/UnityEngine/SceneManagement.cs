@@ -51,8 +51,6 @@ namespace UnityEngine.SceneManagement
 
 		public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-		public static int sceneCount => loaded.Count;
-
 		// Host API: the builder creates the objects of the scene so named.
 		public static void RegisterSceneBuilder(string name, Action build) => builders[name] = build;
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
 		public Vector3 localScale { get => _localScale; set => _localScale = value; }
 
-		public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
 		public Vector3 position {
@@ -130,13 +129,6 @@ namespace UnityEngine
 			foreach (Transform c in children.ToArray()) c.SetParent(null, true);
 		}
 
-		public bool IsChildOf(Transform p) {
-			for (Transform t = this; t != null; t = t._parent) {
-				if (t == p) return true;
-			}
-			return false;
-		}
-
 		public IEnumerator GetEnumerator() {
 			for (int i = 0; i < children.Count; i++) yield return children[i];
 		}
@@ -156,11 +148,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-
-		public Vector2 anchoredPosition {
-			get => localPosition;
-			set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-		}
 
 		public Rect rect => new Rect(-sizeDelta.x * 0.5f, -sizeDelta.y * 0.5f, sizeDelta.x, sizeDelta.y);
 	}

@@ -52,32 +52,9 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		[Serializable]
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
-		[Serializable]
-		public class SubmitEvent : UnityEvent<string>
-		{
-		}
-
 		[SerializeField] string m_Text = "";
-		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 
-		public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-
-		public string text {
-			get => m_Text;
-			set {
-				string v = value ?? "";
-				if (v == m_Text) return;
-				m_Text = v;
-				m_OnValueChanged.Invoke(v);
-			}
-		}
+		public string text { get => m_Text; set => m_Text = value ?? ""; }
 	}
 
 	public abstract class BaseMeshEffect : UIBehaviour
