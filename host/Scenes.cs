@@ -14,7 +14,8 @@ namespace Host
 		{
 			SceneManager.RegisterSceneBuilder("Container", Container);
 			SceneManager.RegisterSceneBuilder("Loader", Loader);
-			foreach (var name in new[] { "Prologue", "Lobby", "Roadmap", "Reconnect" })
+			SceneManager.RegisterSceneBuilder("Lobby", Lobby);
+			foreach (var name in new[] { "Prologue", "Roadmap", "Reconnect" })
 				SceneManager.RegisterSceneBuilder(name, () => Root(name, null));
 			SceneManager.RegisterSceneBuilder("IngameScene", () => Root("IngameScene", null, "Game"));
 		}
@@ -52,6 +53,9 @@ namespace Host
 					Add<Canvas>(ui);
 					ui.layer = LayerMask.NameToLayer("UI");
 				}
+				Add<Image>(c.lobbyBGImg);
+				Add<Image>(c.ingameBGImg);
+				go.GetComponent<DorteRia.CommonResource>().arrLobbyBackground = Enumerable.Range(1, 2).Select(ep => new Sprite { name = "lobby_bg_" + ep }).ToArray();
 				var sound = go.GetComponent<DorteRia.SoundManager>();
 				sound.arrBGM = Clips<DorteRia.E_BGM>();
 				sound.arrSFX = Clips<DorteRia.E_SFX>();
@@ -88,6 +92,23 @@ namespace Host
 				Add<Animator>(go);
 			}
 			return go;
+		}
+
+		// The trailer room of each episode the tables hold (2), with a position for each piece of furniture (3).
+		static void Lobby()
+		{
+			Root("Lobby", go => {
+				var trailers = go.GetComponent<DorteRia.Lobby>().trailerHandler;
+				trailers.arrTrailer = Enumerable.Range(1, 2).Select(ep => {
+					var trailer = Add<DorteRia.Trailer>(Prefab("Trailer_" + ep));
+					for (int i = 1; i <= 3; i++) {
+						trailer.iconPosList.Add(Make(trailer.gameObject, "icon_" + i));
+						trailer.furniturePosList.Add(Make(trailer.gameObject, "pos_" + i));
+					}
+					Add<Animator>(trailer.prefabIcon.gameObject);
+					return trailer;
+				}).ToArray();
+			});
 		}
 
 		static void Loader()

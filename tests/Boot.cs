@@ -1,47 +1,75 @@
 using System;
+using System.Diagnostics;
 using System.IO;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests
 {
-	// Starts the game as the host does, on a fresh save folder and no game server.
+	// Runs the program as a player starts it: the host, a save folder of its own, no game server,
+	// the typed commands on standard input; returns what it printed.
 	public static class Boot
 	{
-		public static StringWriter Output;
-
-		public static void Start()
+		public static string NewSave()
 		{
 			var dir = Path.Combine(Path.GetTempPath(), "st-test-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/v1");
-			EngineLoop.Reset();
-			Host.Session.Start();
+			return dir;
 		}
 
-		public static string Run(params string[] commands)
+		public static string Play(string save, params string[] commands)
 		{
-			var output = new StringWriter();
-			foreach (var c in commands) Host.Session.Execute(c, output);
-			return output.ToString();
+			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
+				RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+			};
+			psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = save;
+			psi.Environment["GAME_SERVER_URL"] = "http://127.0.0.1:9/v1";
+			psi.Environment["HOST_SPEED"] = "20";
+			using var process = Process.Start(psi);
+			foreach (var c in commands) process.StandardInput.WriteLine(c);
+			process.StandardInput.WriteLine("quit");
+			var output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			Assert.DoesNotContain("[Error]", output);
+			return output;
 		}
+
+		// The text after the last `look`.
+		public static string Screen(string output)
+		{
+			return output.Substring(output.LastIndexOf("> look", StringComparison.Ordinal));
+		}
+
+		public static readonly string[] FirstRun = { "run 8", "click goPlay", "run 4", "type inputName Alice", "click btnOk", "run 6" };
 	}
 
 	public class StartTests
 	{
 		[Fact]
-		public void StartReachesTheLoaderScreen()
+		public void StartReachesTheTitleScreenWithPlay()
 		{
-			Boot.Start();
-			Boot.Run("run 2");
-			Assert.True(SceneManager.GetSceneByName("Container").isLoaded);
-			Assert.True(SceneManager.GetSceneByName("Loader").isLoaded);
-			Assert.Equal("Loader", SceneManager.GetActiveScene().name);
-			Assert.True(DorteRia.Loader.Instance.currentScale > 0f);
+			var screen = Boot.Screen(Boot.Play(Boot.NewSave(), "run 8", "look"));
+			Assert.Contains("[scene Container]", screen);
+			Assert.Contains("tfProgress \"100%\"", screen);
+			Assert.Contains("goPlay @(0,-80) [button]", screen);
+		}
+
+		[Fact]
+		public void FirstRunAsksTheNameThenOpensTheLobby_LaterRunsGoStraightThere()
+		{
+			var save = Boot.NewSave();
+			var first = Boot.Play(save, "run 8", "click goPlay", "run 4", "look", "type inputName Alice", "click btnOk", "run 6", "look");
+			Assert.Contains("[scene Prologue]", first);
+			Assert.Contains("USER_NAME_INPUT", first);
+			var lobby = Boot.Screen(first);
+			Assert.Contains("[scene Lobby]", lobby);
+			Assert.Contains("tfName \"Alice\"", lobby);
+
+			var later = Boot.Screen(Boot.Play(save, "run 8", "click goPlay", "run 6", "look"));
+			Assert.DoesNotContain("[scene Prologue]", later);
+			Assert.Contains("[scene Lobby]", later);
+			Assert.Contains("tfName \"Alice\"", later);
 		}
 	}
 }

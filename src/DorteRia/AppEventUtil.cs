@@ -15,7 +15,7 @@ namespace DorteRia
 
 		public static string deviceID
 		{
-			get { return SingletonForGameObject<AuthManager>.Instance.deviceID; }
+			get { return Utility.GetDeviceID(); }
 		}
 
 		// the session starts now; the time kept from the previous session is what the "since last session" values count from

@@ -5,7 +5,7 @@ namespace DorteRia {
 	public class TrailerManager : SingletonForGameObject<TrailerManager> {
 		public Trailer[] arrTrailer;	// trailer prefab per episode
 
-		[HideInInspector] public Trailer currentTrailer;
+		[System.NonSerialized] public Trailer currentTrailer;
 
 		public void Initialize() {
 			BringTrailer(UserData.FOCUSED_EPISODE);

@@ -93,7 +93,7 @@ namespace DorteRia {
 		}
 
 		private void OnBtnType(int type_) {
-			if (isMoving) {
+			if (isMoving || !isVisible) {
 				return;
 			}
 
@@ -102,7 +102,7 @@ namespace DorteRia {
 		}
 
 		private void OnBtnConfirm() {
-			if (isMoving) {
+			if (isMoving || !isVisible) {
 				return;
 			}
 
@@ -116,7 +116,7 @@ namespace DorteRia {
 		}
 
 		private void OnBtnCancel() {
-			if (isMoving) {
+			if (isMoving || !isVisible) {
 				return;
 			}
 

@@ -24,9 +24,8 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = -1;
 
-		// The device stand-in has no advertising id: the callback gets the answer at once.
+		// The device stand-in has no advertising id: not supported, so no callback, as in Unity.
 		public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod) {
-			delegateMethod("", false, "no advertising id");
 			return false;
 		}
 	}
