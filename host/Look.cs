@@ -52,7 +52,10 @@ namespace Host
 			if (skeleton != null && skeleton.AnimationState != null) {
 				var entry = skeleton.AnimationState.GetCurrent(0);
 				if (entry != null) sb.Append(" spine=").Append(entry.Animation.Name);
+				if (skeleton.skeleton?.Skin != null) sb.Append(" skin=").Append(skeleton.skeleton.Skin.Name);
 			}
+			var animator = t.GetComponent<Animator>();
+			if (animator != null && !string.IsNullOrEmpty(animator.currentState)) sb.Append(" anim=").Append(animator.currentState);
 			var button = t.GetComponent<Button>();
 			if (button != null) sb.Append(button.interactable && button.enabled ? " [button]" : " [button off]");
 			output.WriteLine(sb.ToString());

@@ -13,6 +13,9 @@ namespace Host
 			while ((line = Console.In.ReadLine()) != null) {
 				if (!Session.Execute(line, Console.Out)) break;
 			}
+			// the player leaves the app: it loses the focus and is paused before it ends
+			UnityEngine.EngineLoop.SendApplicationMessage("OnApplicationFocus", false);
+			UnityEngine.EngineLoop.SendApplicationMessage("OnApplicationPause", true);
 			return 0;
 		}
 	}

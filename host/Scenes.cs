@@ -8,7 +8,7 @@ using static Host.Placeholders;
 
 namespace Host
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public static void Register()
 		{
@@ -17,11 +17,11 @@ namespace Host
 			SceneManager.RegisterSceneBuilder("Lobby", Lobby);
 			foreach (var name in new[] { "Prologue", "Roadmap", "Reconnect" })
 				SceneManager.RegisterSceneBuilder(name, () => Root(name, null));
-			SceneManager.RegisterSceneBuilder("IngameScene", () => Root("IngameScene", null, "Game"));
+			SceneManager.RegisterSceneBuilder("IngameScene", Ingame);
 		}
 
 		// The scene's root object [0] carrying the component named like the scene.
-		static GameObject Root(string name, Action<GameObject> wire, params string[] more)
+		internal static GameObject Root(string name, Action<GameObject> wire, params string[] more)
 		{
 			var go = new GameObject(name);
 			go.SetActive(false);
@@ -34,7 +34,7 @@ namespace Host
 		}
 
 		// A child with the given components, each filled.
-		static GameObject Make(GameObject parent, string name, params Type[] components)
+		internal static GameObject Make(GameObject parent, string name, params Type[] components)
 		{
 			var go = Child(parent, name);
 			foreach (var t in components) Add(go, t);
@@ -60,55 +60,7 @@ namespace Host
 				sound.arrBGM = Clips<DorteRia.E_BGM>();
 				sound.arrSFX = Clips<DorteRia.E_SFX>();
 				go.GetComponent<DorteRia.ResourceManager>().arrResouce = Enum.GetNames(typeof(DorteRia.E_Resource)).Select(Resource).ToArray();
-			}, "ResourceManager", "SoundManager", "IconBinder", "CommonEffectManager", "CommonResource");
-		}
-
-		static AudioClip[] Clips<E>() where E : Enum
-		{
-			return Enum.GetNames(typeof(E)).Select(n => new AudioClip { name = n }).ToArray();
-		}
-
-		// The prefab of an E_Resource entry, carrying the components the code gets from it (jobs.md 4.2).
-		static GameObject Resource(string name)
-		{
-			var go = Prefab(name);
-			var own = T(name == "PopupIngameNoPossibleMoves" ? "PopupNoPossibleMove" : name);
-			if (own != null && typeof(Component).IsAssignableFrom(own)) Add(go, own);
-			if (name.StartsWith("Popup")) Add<CanvasGroup>(go);
-			if (name == "GameRetryBoard") Add<CanvasGroup>(go);
-			if (name.StartsWith("NEWPOP_") || name.StartsWith("eff_")) Add<ParticleSystem>(go);
-			if (name.StartsWith("Furniture_")) {
-				Add(go, T("LongClickButton"));
-				Add<Animator>(go);
-				foreach (var style in new[] { "A", "B", "C" }) Make(go, style);
-			}
-			else if (name.StartsWith("Partner_") || name.StartsWith("POPUP_") || name == "Jennifer") {
-				Add<MeshRenderer>(go);
-				Add<Spine.Unity.SkeletonAnimation>(go);
-			}
-			else if (name.ToUpperInvariant() == name && !name.StartsWith("NEWPOP_")) {
-				Add<MeshRenderer>(go);
-				Add<Spine.Unity.SkeletonAnimation>(go);
-				Add<Animator>(go);
-			}
-			return go;
-		}
-
-		// The trailer room of each episode the tables hold (2), with a position for each piece of furniture (3).
-		static void Lobby()
-		{
-			Root("Lobby", go => {
-				var trailers = go.GetComponent<DorteRia.Lobby>().trailerHandler;
-				trailers.arrTrailer = Enumerable.Range(1, 2).Select(ep => {
-					var trailer = Add<DorteRia.Trailer>(Prefab("Trailer_" + ep));
-					for (int i = 1; i <= 3; i++) {
-						trailer.iconPosList.Add(Make(trailer.gameObject, "icon_" + i));
-						trailer.furniturePosList.Add(Make(trailer.gameObject, "pos_" + i));
-					}
-					Add<Animator>(trailer.prefabIcon.gameObject);
-					return trailer;
-				}).ToArray();
-			});
+			}, "ResourceManager", "SoundManager", "IconBinder", "CommonEffectManager", "CommonResource", "TimerManager", "LifeManager");
 		}
 
 		static void Loader()

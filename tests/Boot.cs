@@ -25,7 +25,7 @@ namespace Game.Tests
 			};
 			psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = save;
 			psi.Environment["GAME_SERVER_URL"] = "http://127.0.0.1:9/v1";
-			psi.Environment["HOST_SPEED"] = "20";
+			psi.Environment["HOST_SPEED"] = "5";
 			using var process = Process.Start(psi);
 			foreach (var c in commands) process.StandardInput.WriteLine(c);
 			process.StandardInput.WriteLine("quit");

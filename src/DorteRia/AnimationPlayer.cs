@@ -25,22 +25,13 @@ namespace DorteRia
 			skeletonAnimation_.AnimationState.SetAnimation(0, animationName_, loop_);
 		}
 
+		// calls back when the animation's time is up, even if another animation replaced it meanwhile (the callers
+		// play their next animation at once, e.g. PopupGamePlay's slate ACTION then ACTION_OUT)
 		public static void PlaySpine(SkeletonAnimation skeletonAnimation_, string animationName_, UnityAction onComplete_)
 		{
 			skeletonAnimation_.enabled = true;
 			TrackEntry entry = skeletonAnimation_.AnimationState.SetAnimation(0, animationName_, false);
-
-			Spine.AnimationState.TrackEntryDelegate onEntryComplete = null;
-			onEntryComplete = delegate (TrackEntry trackEntry_)
-			{
-				if (trackEntry_ != entry)
-				{
-					return;
-				}
-				skeletonAnimation_.AnimationState.Complete -= onEntryComplete;
-				onComplete_();
-			};
-			skeletonAnimation_.AnimationState.Complete += onEntryComplete;
+			AnimationCompletion.Of(skeletonAnimation_).Wait(entry.Animation.Duration, onComplete_);
 		}
 
 		// keeps the pose last applied: the skeleton is no longer updated until PlaySpine

@@ -51,6 +51,7 @@ namespace DorteRia
         {
             if (GameConfig.IS_NEWMEMBER == true)
             {
+                isNewMember = true;
                 PlayerPrefs.SetString("WDate", DateTime.Now.ToString());
                 int multiplyer = Mathf.CeilToInt(Time.realtimeSinceStartup / 5);
                 int delay = (int)((multiplyer * 5) - Time.realtimeSinceStartup);

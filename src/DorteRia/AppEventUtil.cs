@@ -6,8 +6,6 @@ namespace DorteRia
 {
 	public static class AppEventUtil
 	{
-		const string KEY_SESSION_TIME = "ast";
-
 		public static int OUTOFMOVE_CNT = 0;
 
 		static int _sessionStartTime = Utils.GetCurrentTimeSecondFromEpoch();
@@ -18,13 +16,12 @@ namespace DorteRia
 			get { return Utility.GetDeviceID(); }
 		}
 
-		// the session starts now; the time kept from the previous session is what the "since last session" values count from
+		// the session starts now (at login, before the saved user data is loaded and its session end
+		// time renewed): the "since last session end" values count from the saved session_end_time
 		public static void recordSessionTime()
 		{
 			_sessionStartTime = Utils.GetCurrentTimeSecondFromEpoch();
-			_lastSessionTime = PlayerPrefs.GetInt(KEY_SESSION_TIME, _sessionStartTime);
-			PlayerPrefs.SetInt(KEY_SESSION_TIME, _sessionStartTime);
-			PlayerPrefs.Save();
+			_lastSessionTime = PlayerPrefsManager.HasKey("bud") ? JsonUtility.FromJson<BasicUserData>(PlayerPrefsManager.GetString("bud")).session_end_time : _sessionStartTime;
 		}
 
 		public static int GetSessionTimeinTenSeconds()

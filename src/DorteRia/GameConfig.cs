@@ -26,18 +26,9 @@ namespace DorteRia
 		public static int FURNITURE_ACTION_STREAK = 0;
 		public static int HOW_MANY_CLICKS_BEFORE_FURNITURE_BUY = 0;
 
-		private static bool _bLevelPlaying = false;
-
+		// the fail counts are counted by the retry board (GameRetryBoard.OnShow), where a level is failed
 		public static void InitGameStateOnLevelStart()
 		{
-			// a level started again without a clear in between was failed
-			if (_bLevelPlaying)
-			{
-				LEVEL_FAIL_COUNT_STREAK++;
-				SESSION_LEVEL_FAIL_COUNT++;
-			}
-
-			_bLevelPlaying = true;
 			LAST_PLAYED_LEVEL = SingletonForGameObject<GameState>.Instance.CurrentLevel;
 			LEVEL_START_TIME_FROM_EPOCH = Utils.GetCurrentTimeSecondFromEpoch();
 			SESSION_LEVEL_PLAY_COUNT++;
@@ -48,7 +39,6 @@ namespace DorteRia
 
 		public static void InitGameStateOnLevelClear()
 		{
-			_bLevelPlaying = false;
 			LEVEL_FAIL_COUNT_STREAK = 0;
 		}
 	}

@@ -38,6 +38,8 @@ namespace DorteRia
 			appEvent.LevelClearRatePercentage(false);
 			appEvent.FirstTimeLevelFailed();
 			appEvent.FirstTimeNoMoreLives();
+			GameConfig.LEVEL_FAIL_COUNT_STREAK++;
+			GameConfig.SESSION_LEVEL_FAIL_COUNT++;
 		}
 
 		public void RefreshPopup()

@@ -28,7 +28,9 @@ namespace DorteRia
 			Receipt receipt = Store.Buy(productID_);
 			if (null == receipt)
 			{
-				PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.Show<PopupNetworkDisconnected>(E_Resource.PopupNetworkDisconnected).Set(null, PopupNetworkDisconnected.JEWEL_PURCHSE);
+				// the store refused: the purchase-failed text of the string table, nothing credited
+				string text = SingletonForGameObject<TableManager>.Instance.GetstringtableRow(Table_stringtableRow.PURCHASE_RETRY_AGAIN).GetLocalString();
+				PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.Show<PopupCommon>(E_Resource.PopupCommon).SetType(text);
 				return;
 			}
 

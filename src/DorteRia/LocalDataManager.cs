@@ -5,22 +5,26 @@ using UnityEngine;
 
 namespace DorteRia
 {
-	// saves one value per type in a file under persistentDataPath/<uid>/
+	// saves one value per type in a file under persistentDataPath/LocalData/, ready from the start (the
+	// TimerManager reads its saved timers at its Awake, before the login names the uid)
 	public class LocalDataManager : Singleton<LocalDataManager>
 	{
-		private string _strDirectory;
-		private bool _bReady = false;
+		private readonly string _strDirectory;
+
+		public LocalDataManager()
+		{
+			_strDirectory = Path.Combine(Application.persistentDataPath, "LocalData");
+			Directory.CreateDirectory(_strDirectory);
+		}
 
 		public bool isReady
 		{
-			get { return _bReady; }
+			get { return true; }
 		}
 
+		// the data of the one player of the device: the uid does not move it
 		public void SetUID(string strUID_)
 		{
-			_strDirectory = Path.Combine(Application.persistentDataPath, strUID_, "LocalData");
-			Directory.CreateDirectory(_strDirectory);
-			_bReady = true;
 		}
 
 		public bool Open<T>(out T data_)
@@ -54,7 +58,7 @@ namespace DorteRia
 
 		private string GetPath<T>()
 		{
-			string strName = typeof(T).Name;
+			string strName = typeof(T).Name.Split('`')[0];
 			foreach (Type argType in typeof(T).GetGenericArguments())
 			{
 				strName += "." + argType.Name;

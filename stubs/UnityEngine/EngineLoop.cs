@@ -41,6 +41,13 @@ namespace UnityEngine
 			Time.Advance();
 		}
 
+		// An application message (OnApplicationFocus, OnApplicationPause, ...) sent to every enabled behaviour.
+		public static void SendApplicationMessage(string message, bool value) {
+			foreach (MonoBehaviour mb in behaviours.ToArray()) {
+				if (mb.onEnabled && !mb.destroyed) CallMessage(mb, message, value, true);
+			}
+		}
+
 		// Destroys every object and scene, drops coroutines, invokes and timers, and sets Time back to zero.
 		public static void Reset() {
 			foreach (GameObject go in gameObjects.ToArray()) {

@@ -1,0 +1,88 @@
+// The prefabs of ResourceManager.arrResouce and the sound clips, as blank placeholders.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.Placeholders;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		static AudioClip[] Clips<E>() where E : Enum
+		{
+			return Enum.GetNames(typeof(E)).Select(n => new AudioClip { name = n }).ToArray();
+		}
+
+		// The prefab of an E_Resource entry, carrying the components the code gets from it (jobs.md 4.2).
+		static GameObject Resource(string name)
+		{
+			var go = Prefab(name);
+			var own = T(name == "PopupIngameNoPossibleMoves" ? "PopupNoPossibleMove" : name);
+			if (own != null && typeof(Component).IsAssignableFrom(own)) Add(go, own);
+			if (name.StartsWith("Popup")) Add<CanvasGroup>(go);
+			Ingame(name, go);
+			if (name == "GameRetryBoard") Add<CanvasGroup>(go);
+			if (name.StartsWith("NEWPOP_") || name.StartsWith("eff_")) Add<ParticleSystem>(go);
+			if (name.StartsWith("Furniture_")) {
+				Add(go, T("LongClickButton"));
+				Add<Animator>(go);
+				foreach (var style in new[] { "A", "B", "C" }) Make(go, style);
+			}
+			else if (name.StartsWith("Partner_") || name.StartsWith("POPUP_") || name == "Jennifer") {
+				Add<MeshRenderer>(go);
+				Add<Spine.Unity.SkeletonAnimation>(go);
+			}
+			else if (name.ToUpperInvariant() == name && !name.StartsWith("NEWPOP_")) {
+				Add<MeshRenderer>(go);
+				Add<Spine.Unity.SkeletonAnimation>(go);
+				Add<Animator>(go);
+			}
+			return go;
+		}
+
+		// What the ingame popups and prefabs read by structure.
+		static void Ingame(string name, GameObject go)
+		{
+			switch (name) {
+			case "PopupGamePlay": {
+				var popup = go.GetComponent<DorteRia.PopupGamePlay>();
+				Make(go, "bgBlack", typeof(Image)).transform.SetSiblingIndex(0);
+				Add<CanvasGroup>(popup.slidePanel);
+				popup.goBoosterIcon = Enumerable.Range(0, 3).Select(i => ItemSlot<DorteRia.BoosterItemSlot>(Make(popup.slidePanel, "booster" + i)).gameObject).ToArray();
+				for (int i = 0; i < 4; i++) {
+					var condition = Make(popup.slidePanel, "condition" + i);
+					popup._listClearConditionContainer.Add(condition);
+					popup._listClearConditionImages.Add(Make(condition, "icon", typeof(Image)).GetComponent<Image>());
+					popup._listClearConditionCounts.Add(Make(condition, "count", typeof(Text)).GetComponent<Text>());
+				}
+				break;
+			}
+			case "PopupTutorial": {
+				// child(1): one child per tutorial (0-7), each with its pages, each page with a Button.
+				Make(go, "bg", typeof(Image));
+				var tutorials = Make(go, "tutorials");
+				for (int t = 0; t < 8; t++)
+					for (int p = 0; p < 2; p++) Make(Make(Make(tutorials, "tutorial" + t), "page" + p), "btnNext", typeof(Button));
+				break;
+			}
+			case "PopupNoticePositive": // goType: child(0) the Facebook picture, child(1) the update one
+				Make(go.GetComponent<DorteRia.PopupNoticePositive>().goType, "facebook");
+				Make(go.GetComponent<DorteRia.PopupNoticePositive>().goType, "update");
+				break;
+			case "PopupJewelShop": { // six product slots: jewels, sale, price, buy button
+				var shop = go.GetComponent<DorteRia.PopupJewelShop>();
+				shop.arrProductSlot = Enumerable.Range(0, 6).Select(i => Make(shop.slidePanel, "product" + i, typeof(CanvasGroup))).ToArray();
+				shop.arrTextCoin = shop.arrProductSlot.Select(s => Make(s, "tfJewel", typeof(Text)).GetComponent<Text>()).ToArray();
+				shop.arrTextSale = shop.arrProductSlot.Select(s => Make(s, "tfSale", typeof(Text)).GetComponent<Text>()).ToArray();
+				shop.arrTextPrice = shop.arrProductSlot.Select(s => Make(s, "tfPrice", typeof(Text)).GetComponent<Text>()).ToArray();
+				shop.arrButtonPurchase = shop.arrProductSlot.Select(s => Make(s, "btnBuy", typeof(Button)).GetComponent<Button>()).ToArray();
+				break;
+			}
+			case "eff_boxpop":
+				Add<Animator>(go);
+				break;
+			}
+		}
+	}
+}

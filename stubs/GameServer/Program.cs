@@ -1,0 +1,21 @@
+// Stand-in for the game's server (https://star-trailer.example/v1): started from the command line.
+// Port: first argument, else GAME_SERVER_PORT, else 8480. Token lifetime in seconds: GAME_SERVER_TOKEN_SECONDS (default one day).
+using System;
+using System.Threading;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			string port = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+			string seconds = Environment.GetEnvironmentVariable("GAME_SERVER_TOKEN_SECONDS");
+			Server server = new Server(string.IsNullOrEmpty(port) ? 8480 : int.Parse(port), string.IsNullOrEmpty(seconds) ? 86400 : int.Parse(seconds));
+			server.Output = Console.Out;
+			server.Start();
+			Console.WriteLine("listening on " + server.Url);
+			Thread.Sleep(Timeout.Infinite);
+		}
+	}
+}
