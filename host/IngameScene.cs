@@ -19,6 +19,7 @@ namespace Host
 				Make(go, "GameSceneEffectManager", T("GameSceneEffectManager"));
 				var canvas = Make(go, "UICanvas", typeof(Canvas));
 				scene.UIIngame.transform.SetParent(canvas.transform, false);
+				IngameSetting(scene.UIIngame.UIIngameSetting);
 				var items = scene.UIIngame.UIItems;
 				items.arrSlots = new[] { "slot0", "slot1" }.Select(n => ItemSlot<DorteRia.IngameItemSlot>(Make(items.gameObject, n))).ToArray();
 			}, "Game");

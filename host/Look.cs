@@ -56,6 +56,7 @@ namespace Host
 			}
 			var animator = t.GetComponent<Animator>();
 			if (animator != null && !string.IsNullOrEmpty(animator.currentState)) sb.Append(" anim=").Append(animator.currentState);
+			foreach (var audio in t.GetComponents<AudioSource>()) if (audio.loop && audio.isPlaying && !audio.mute) sb.Append(" music=").Append(audio.clip.name);
 			var button = t.GetComponent<Button>();
 			if (button != null) sb.Append(button.interactable && button.enabled ? " [button]" : " [button off]");
 			output.WriteLine(sb.ToString());

@@ -22,12 +22,13 @@ namespace Host
 			if (own != null && typeof(Component).IsAssignableFrom(own)) Add(go, own);
 			if (name.StartsWith("Popup")) Add<CanvasGroup>(go);
 			Ingame(name, go);
+			Lives(name, go);
 			if (name == "GameRetryBoard") Add<CanvasGroup>(go);
 			if (name.StartsWith("NEWPOP_") || name.StartsWith("eff_")) Add<ParticleSystem>(go);
 			if (name.StartsWith("Furniture_")) {
 				Add(go, T("LongClickButton"));
 				Add<Animator>(go);
-				foreach (var style in new[] { "A", "B", "C" }) Make(go, style);
+				foreach (var style in new[] { "A", "B", "C" }) Add<RectTransform>(Make(Make(go, style, typeof(RectTransform)), "img"));
 			}
 			else if (name.StartsWith("Partner_") || name.StartsWith("POPUP_") || name == "Jennifer") {
 				Add<MeshRenderer>(go);
@@ -39,6 +40,30 @@ namespace Host
 				Add<Animator>(go);
 			}
 			return go;
+		}
+
+		// What the life shop and the lobby settings read by child index; the rename board starts hidden.
+		static void Lives(string name, GameObject go)
+		{
+			if (name == "PopupLifeShop") {
+				var shop = go.GetComponent<DorteRia.PopupLifeShop>();
+				foreach (var child in new[] { "buyType", "okType" }) Make(shop.btnLife.gameObject, child);
+			}
+			else if (name == "PopupSetting") {
+				var setting = go.GetComponent<DorteRia.PopupSetting>();
+				foreach (var b in new[] { setting.btnBgm, setting.btnSfx }) { Make(b.gameObject, "On"); Make(b.gameObject, "Off"); }
+				foreach (var child in new[] { "btnLogout", "btnLogin" }) Make(setting.goFacebook, child, typeof(Button));
+				Add(setting.goRenamePopup, T("BoardUserName"));
+				setting.goRenamePopup.SetActive(false);
+			}
+		}
+
+		// The ingame settings: the panel holds its buttons, each sound button its on/off images.
+		static void IngameSetting(UIIngameSetting setting)
+		{
+			foreach (var b in new[] { setting.btnBgm, setting.btnSFX, setting.btnHelp, setting.btnQuit }) b.transform.SetParent(setting.mainPanel.transform, false);
+			foreach (var image in new[] { setting.imageBGMOn, setting.imageBGMOff }) image.transform.SetParent(setting.btnBgm.transform, false);
+			foreach (var image in new[] { setting.imageSFXOn, setting.imageSFXOff }) image.transform.SetParent(setting.btnSFX.transform, false);
 		}
 
 		// What the ingame popups and prefabs read by structure.
@@ -70,6 +95,13 @@ namespace Host
 				Make(go.GetComponent<DorteRia.PopupNoticePositive>().goType, "facebook");
 				Make(go.GetComponent<DorteRia.PopupNoticePositive>().goType, "update");
 				break;
+			case "PopupItemShop": { // child(0) the backdrop image; one picture per item 11, 12, 21, 22, 23
+				var shop = go.GetComponent<DorteRia.PopupItemShop>();
+				Make(go, "bgBlack", typeof(Image)).transform.SetSiblingIndex(0);
+				Add<CanvasGroup>(shop.slidePanel);
+				shop.goList = new[] { 11, 12, 21, 22, 23 }.Select(i => Make(shop.slidePanel, "item" + i)).ToArray();
+				break;
+			}
 			case "PopupJewelShop": { // six product slots: jewels, sale, price, buy button
 				var shop = go.GetComponent<DorteRia.PopupJewelShop>();
 				shop.arrProductSlot = Enumerable.Range(0, 6).Select(i => Make(shop.slidePanel, "product" + i, typeof(CanvasGroup))).ToArray();

@@ -15,7 +15,8 @@ namespace Host
 			SceneManager.RegisterSceneBuilder("Container", Container);
 			SceneManager.RegisterSceneBuilder("Loader", Loader);
 			SceneManager.RegisterSceneBuilder("Lobby", Lobby);
-			foreach (var name in new[] { "Prologue", "Roadmap", "Reconnect" })
+			SceneManager.RegisterSceneBuilder("Roadmap", Roadmap);
+			foreach (var name in new[] { "Prologue", "Reconnect" })
 				SceneManager.RegisterSceneBuilder(name, () => Root(name, null));
 			SceneManager.RegisterSceneBuilder("IngameScene", Ingame);
 		}
@@ -49,6 +50,9 @@ namespace Host
 				Add<CanvasGroup>(c.lobbyUI);
 				var lobbyUI = (DorteRia.LobbyUIManager)Add(c.lobbyUI, T("LobbyUIManager"));
 				Add<RectTransform>(lobbyUI.uiBottomTrailerProgress.goGauge).sizeDelta = new Vector2(300, 40);
+				lobbyUI.uiBoardSelect.btnTypes = new[] { "A", "B", "C" }.Select(n => Make(lobbyUI.uiBoardSelect.panel, "btnType" + n, typeof(Button)).GetComponent<Button>()).ToArray();
+				Add<CanvasGroup>(lobbyUI.uiBottomPlayBtn.playGuide);
+				Add<ParticleSystem>(go.GetComponent<DorteRia.CommonEffectManager>().prefabAppear.goParticle);
 				foreach (var ui in new[] { c.lobbyUI, c.gameUI, c.loadingUI }) {
 					Add<Canvas>(ui);
 					ui.layer = LayerMask.NameToLayer("UI");
@@ -81,7 +85,8 @@ namespace Host
 				}
 				Make(l.goSetting, "ClosedMenu", typeof(Button));
 				Add<CanvasGroup>(l.goSetting);
-				Add(l.goSetting, T("UILoaderSetting"));
+				// its buttons are its children (read in Awake); goBackground is the open menu's background
+				l.goSetting.AddComponent<DorteRia.UILoaderSetting>().goBackground = menu.transform.GetChild(0).gameObject;
 			});
 		}
 	}

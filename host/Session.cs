@@ -59,7 +59,27 @@ namespace Host
 			var args = string.Join(" ", parts.Skip(1)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			var pos = new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0f);
 			Input.SetMouse(pos, down, held, up);
+			Pointer(pos, down, up);
 			EngineLoop.RunFrame();
+		}
+
+		// Unity's EventSystem, for the UI's pointer handlers: a press goes to the topmost enabled handler whose
+		// RectTransforms hold the point, the release to the same one.
+		static MonoBehaviour pressed;
+
+		static void Pointer(Vector3 pos, bool down, bool up)
+		{
+			var data = new UnityEngine.EventSystems.PointerEventData { position = pos };
+			if (down) {
+				pressed = Look.Active<MonoBehaviour>().LastOrDefault(b => b is UnityEngine.EventSystems.IPointerDownHandler && b.enabled
+					&& b.GetComponentsInChildren<RectTransform>(false).Any(r => Mathf.Abs(pos.x - r.position.x) <= r.sizeDelta.x * Mathf.Abs(r.lossyScale.x) / 2
+						&& Mathf.Abs(pos.y - r.position.y) <= r.sizeDelta.y * Mathf.Abs(r.lossyScale.y) / 2));
+				(pressed as UnityEngine.EventSystems.IPointerDownHandler)?.OnPointerDown(data);
+			}
+			if (up && pressed != null) {
+				(pressed as UnityEngine.EventSystems.IPointerUpHandler)?.OnPointerUp(data);
+				pressed = null;
+			}
 		}
 
 		// The topmost (last found) active object so named, or whose path ends with the name.

@@ -5,10 +5,11 @@ using UnityEngine.Events;
 namespace DorteRia
 {
 	// Tells when an Animator state or a particle system played by AnimationPlayer ends. The engine stand-in keeps no
-	// clip or particle lengths (the art is missing), so a one-shot state lasts MECANIM_LENGTH and a particle system PARTICLE_LENGTH.
+	// clip or particle lengths (the art is missing), so a one-shot state lasts MECANIM_LENGTH and a particle system PARTICLE_LENGTH,
+	// one second like every Spine animation (the combination skills rely on their PLAY clip outlasting their 0.6 s of steps).
 	public class AnimationCompletion : MonoBehaviour
 	{
-		public const float MECANIM_LENGTH = 0.3f;
+		public const float MECANIM_LENGTH = 1f;
 		public const float PARTICLE_LENGTH = 1f;
 
 		private UnityAction _onComplete;

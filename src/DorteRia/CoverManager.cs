@@ -74,9 +74,14 @@ namespace DorteRia
 			Fade(afterIngameToolTip, isShow_, DECO_TIME, () => OnDecoDone(isShow_));
 		}
 
+		// when the title of a new episode has been shown, its start script plays (Lobby.OnPlayScript)
 		public void ShowEpisodeTitleIntroduction(bool isShow_)
 		{
-			Fade(episodeTitle, isShow_, DECO_TIME, () => OnDecoDone(isShow_));
+			Fade(episodeTitle, isShow_, DECO_TIME, () =>
+			{
+				OnDecoDone(isShow_);
+				if (!isShow_) SingletonForGameObject<Lobby>.Instance.OnPlayScript();
+			});
 		}
 
 		private void Fade(CanvasGroup group_, bool isShow_, float time_, Action onComplete_)

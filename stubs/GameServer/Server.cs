@@ -25,7 +25,8 @@ namespace GameServer
 		static readonly int[] ItemIds = { 11, 12 }, BoosterIds = { 21, 22, 23 };
 
 		public readonly Dictionary<int, User> Users = new Dictionary<int, User>();
-		public readonly List<string> Log = new List<string>();
+		readonly List<string> _log = new List<string>();
+		public List<string> Log { get { lock (this) return new List<string>(_log); } }   // each packet and answer, as printed
 		public TextWriter Output;
 		public int TokenSeconds;
 		public int Port { get; }
@@ -87,7 +88,7 @@ namespace GameServer
 
 		void Write(string line)
 		{
-			Log.Add(line);
+			_log.Add(line);
 			if (Output != null) Output.WriteLine(line);
 		}
 

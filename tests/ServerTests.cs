@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The online jobs: the stand-in game server runs in the test on a free loopback port, the host is pointed at it.
+	public class ServerTests
+	{
+		static Server StartServer(int tokenSeconds = 86400)
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			var server = new Server(port, tokenSeconds);
+			server.Start();
+			return server;
+		}
+
+		// Boot.Play with the server's URL and extra settings ("NAME=value").
+		static string Play(Server server, string save, string[] settings, params string[] commands)
+		{
+			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
+				RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
+			};
+			psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = save;
+			psi.Environment["GAME_SERVER_URL"] = server.Url;
+			psi.Environment["HOST_SPEED"] = "10";
+			foreach (var s in settings) psi.Environment[s.Split('=')[0]] = s.Substring(s.IndexOf('=') + 1);
+			using var process = Process.Start(psi);
+			foreach (var c in commands) process.StandardInput.WriteLine(c);
+			process.StandardInput.WriteLine("quit");
+			var output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			Assert.DoesNotContain("[Error]", output);
+			return output;
+		}
+
+		static JsonObject Post(Server server, string path, string body, string token = null)
+		{
+			using var client = new HttpClient();
+			var request = new HttpRequestMessage(HttpMethod.Post, server.Url + path) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
+			if (token != null) request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + token);
+			return JsonNode.Parse(client.Send(request).Content.ReadAsStringAsync().Result).AsObject();
+		}
+
+		// A player the server knows on this device (as a device login creates it).
+		static (User user, string token) Login(Server server, string device, string facebookId = "0")
+		{
+			var answer = Post(server, "/auth/verify", "{\"facebook_id\":\"" + facebookId + "\",\"device_id\":\"" + device + "\"}");
+			return (server.Users[(int)answer["uid"]], (string)answer["access_token"]);
+		}
+
+		// The boot waits for the server's answers: online starts get more time than FirstRun's.
+		static readonly string[] FirstRun = { "run 20", "click goPlay", "run 4", "type inputName Alice", "click btnOk", "run 6" };
+		static readonly string[] ToLobby = { "run 20", "click goPlay", "run 6" };
+
+		[Fact]
+		public void OnlineStart_LogsInPushesLocalDataAhead_ThenPullsServerDataAhead()
+		{
+			var server = StartServer();
+			var save = Boot.NewSave();
+			var first = Play(server, save, new[] { "JANDI_WEBHOOK_URL=http://127.0.0.1:" + server.Port + "/webhook" }, FirstRun.Append("look").ToArray());
+			Assert.Contains("[scene Lobby]", Boot.Screen(first));
+			var user = Assert.Single(server.Users.Values);
+			Assert.Contains(server.Log, l => l.Contains("POST /v1/config"));
+			Assert.Contains(server.Log, l => l.Contains("POST /v1/user/" + user.uid + "/update {\"coin\":500,\"level\":1,\"jewel\":200"));
+			Assert.Equal(1, user.level);
+			Assert.Equal(3, user.boosters[21]);
+			Assert.Contains(server.Log, l => l.StartsWith("[webhook] {\"body\":\"["));
+
+			user.level = 4;
+			user.jewel = 900;
+			var later = Boot.Screen(Play(server, save, new string[0], ToLobby.Append("look").ToArray()));
+			Assert.Contains("tfJewelCount \"900\"", later);
+			Assert.Contains("levelTxt \"#4\"", later);
+			Assert.Single(server.Users);
+			server.Stop();
+		}
+
+		[Fact]
+		public void FacebookLoginOnTheTitle_VerifiesWithTheFacebookIdAndPullsThatPlayersProgress()
+		{
+			var server = StartServer();
+			var (player, _) = Login(server, "another-phone", "4242");
+			player.level = 3;
+			player.jewel = 900;
+			player.nickname = "Bob";
+			var output = Play(server, Boot.NewSave(), new[] { "FB_USER_ID=4242" },
+				"run 20", "click goFacebook", "run 10", "look", "click btnClose", "run 1", "click goPlay", "run 6", "look");
+			var notice = output.Substring(output.IndexOf("> look", StringComparison.Ordinal), output.LastIndexOf("> look", StringComparison.Ordinal) - output.IndexOf("> look", StringComparison.Ordinal));
+			Assert.Contains("tfTitle \"Facebook Connected!\"", notice);
+			Assert.Contains(server.Log, l => l.Contains("/auth/verify") && l.Contains("\"facebook_id\":\"4242\"") && l.Contains("\"uid\":" + player.uid));
+			var lobby = Boot.Screen(output);
+			Assert.Contains("tfJewelCount \"900\"", lobby);
+			Assert.Contains("levelTxt \"#3\"", lobby);
+			Assert.Contains("tfName \"Bob\"", lobby);
+			server.Stop();
+		}
+
+		[Fact]
+		public void FacebookConnectFromTheSettings_LinksTheDevicesPlayer_ThenLogout()
+		{
+			var server = StartServer();
+			var output = Play(server, Boot.NewSave(), new[] { "FB_USER_ID=5151" }, FirstRun.Concat(new[] {
+				"click btnSetting", "run 2", "click btnLogin", "run 10", "click btnSetting", "run 2", "look", "click btnLogout", "run 1", "look" }).ToArray());
+			var user = Assert.Single(server.Users.Values);
+			Assert.Equal("5151", user.facebook_id);
+			Assert.Contains(server.Log, l => l.Contains("\"facebook_id\":\"5151\"") && l.Contains("\"uid\":" + user.uid + ",\"newmember\":0"));
+			var connected = output.Substring(output.IndexOf("> look", StringComparison.Ordinal), output.LastIndexOf("> look", StringComparison.Ordinal) - output.IndexOf("> look", StringComparison.Ordinal));
+			Assert.Contains("btnLogout [button]", connected);
+			Assert.Contains("tfUserID \"" + user.uid + "\"", connected);
+			var loggedOut = Boot.Screen(output);
+			Assert.Contains("btnLogin [button]", loggedOut);
+			Assert.DoesNotContain("btnLogout [button]", loggedOut);
+			server.Stop();
+		}
+
+		[Fact]
+		public void AnExpiredTokenIsRenewedBeforeTheNextPacket()
+		{
+			// the game adds the seconds since receipt to a float iat of about 1.8e9 (steps of 128 s), so the lifetime is
+			// set well above that and the game runs fast through it
+			var server = StartServer(tokenSeconds: 300);
+			Login(server, "token-phone").user.level = 2;
+			Play(server, Boot.NewSave(), new[] { "UNITY_DEVICE_ID=token-phone", "HOST_SPEED=2000" },
+				"run 60", "click goPlay", "run 30", "run 500", "click btnStoreOpen", "run 30");
+			var posts = server.Log.Where(l => l.StartsWith("[server] POST")).ToList();
+			int shop = posts.FindIndex(l => l.Contains("POST /v1/shop {}"));
+			Assert.True(shop > 0);
+			Assert.Contains("/auth/verify", posts[shop - 1]);
+			Assert.Equal(3, posts.Count(l => l.Contains("/auth/verify")));
+			Assert.EndsWith("\"error\":0}", posts[shop]);
+			server.Stop();
+		}
+
+		[Fact]
+		public void BuyingABoosterWithJewelsReportsThePurchase()
+		{
+			var server = StartServer();
+			var (user, _) = Login(server, "booster-phone");
+			user.level = 2;
+			user.jewel = 500;
+			user.boosters[21] = 0;
+			var lobby = Boot.Screen(Play(server, Boot.NewSave(), new[] { "UNITY_DEVICE_ID=booster-phone" },
+				ToLobby.Concat(new[] { "click playBtn", "run 3", "click booster0/btnItem", "run 3", "click btnBuy", "run 8", "look" }).ToArray()));
+			Assert.Contains("tfJewelCount \"440\"", lobby);
+			Assert.Equal(440, user.jewel);
+			Assert.Equal(3, user.boosters[21]);
+			Assert.Equal(new[] { "booster 21 for 60 jewels" }, user.purchases);
+			server.Stop();
+		}
+
+		[Fact]
+		public void JewelShopShowsTheServersProducts_TheStoreAnswersUnpaid_NoJewelsAdded()
+		{
+			var server = StartServer();
+			var output = Play(server, Boot.NewSave(), new string[0],
+				FirstRun.Concat(new[] { "click btnStoreOpen", "run 8", "look", "click product2/btnBuy", "run 2", "look" }).ToArray());
+			Assert.Contains("tfJewel \"2,400\"", output);
+			Assert.Contains("tfPrice \"$4.99\"", output);
+			var screen = Boot.Screen(output);
+			Assert.Contains("descText \"The purchase failed. Please try again.\"", screen);
+			Assert.Contains("tfJewelCount \"200\"", screen);
+			Assert.DoesNotContain(server.Log, l => l.Contains("/shop/buy/jewel"));
+			Assert.Equal(0, server.Users.Values.Single().pay_cnt);
+			server.Stop();
+		}
+
+		[Fact]
+		public void Server_RefusesBadTokensOtherUsersAndUnchangedUpdates()
+		{
+			var server = StartServer();
+			var (user, token) = Login(server, "phone");
+			var (other, _) = Login(server, "phone2");
+			using (var client = new HttpClient()) Assert.Equal(HttpStatusCode.OK, client.GetAsync(server.Url).Result.StatusCode);
+			Assert.Equal(401, (int)Post(server, "/user/" + user.uid, "{}")["error"]);
+			Assert.Equal(401, (int)Post(server, "/user/" + user.uid, "{}", token.Substring(0, token.Length - 2) + "xx")["error"]);
+			Assert.Equal(1002, (int)Post(server, "/user/" + other.uid, "{}", token)["error"]);
+			Assert.Equal(1002, (int)Post(server, "/shop/buy/move", "{\"uid\":" + other.uid + ",\"jewel\":0}", token)["error"]);
+			Assert.Equal(1005, (int)Post(server, "/user/" + user.uid + "/update", "{\"level\":0}", token)["error"]);
+			Assert.Equal(0, (int)Post(server, "/user/" + user.uid + "/update", "{\"level\":1,\"jewel\":50}", token)["error"]);
+			server.TokenSeconds = -1;
+			var (_, expired) = Login(server, "phone");
+			Assert.Equal(401, (int)Post(server, "/user/" + user.uid, "{}", expired)["error"]);
+			server.Stop();
+		}
+
+		[Fact]
+		public void Server_SpendsNoMoreThanItHolds_CreditsOnlyAReceipt_KeepsTheLevelEnd()
+		{
+			var server = StartServer();
+			var (user, token) = Login(server, "phone");
+			user.jewel = 100;
+			Assert.Equal(1004, (int)Post(server, "/shop/buy/life", "{\"idx\":51,\"jewel\":150,\"uid\":" + user.uid + "}", token)["error"]);
+			Assert.Equal(1001, (int)Post(server, "/shop/buy/item", "{\"item_id\":21,\"cnt\":6,\"jewel\":40,\"uid\":" + user.uid + "}", token)["error"]);
+			Assert.Equal(6, (int)Post(server, "/shop/buy/item", "{\"item_id\":11,\"cnt\":6,\"jewel\":40,\"uid\":" + user.uid + "}", token)["item"]["cnt"]);
+			Assert.Equal(new[] { "item 11 for 60 jewels" }, user.purchases);
+
+			Assert.Equal(1001, (int)Post(server, "/shop/buy/jewel", "{\"id\":3,\"signature\":\"x\",\"purchase\":\"{}\",\"jewel\":40}", token)["error"]);
+			var paid = Post(server, "/shop/buy/jewel", "{\"id\":3,\"signature\":\"x\",\"purchase\":\"{\\\"productId\\\":\\\"st_price_tier_015\\\"}\",\"jewel\":40}", token);
+			Assert.Equal(1, (int)paid["user"]["pay_cnt"]);
+			Assert.Equal(590, user.jewel);
+
+			var end = Post(server, "/game/end", "{\"uid\":" + user.uid + ",\"level\":2,\"coin\":70,\"jewel\":590,\"move\":4,\"success\":true,\"item\":[{\"item_id\":12,\"cnt\":2}],\"booster\":[]}", token);
+			Assert.Equal(2, user.level);
+			Assert.Equal(2, (int)end["item"].AsArray().Single(i => (int)i["item_id"] == 12)["cnt"]);
+			Assert.Contains(server.Log, l => l.Contains("cleared a level with 4 moves left, now at level 2"));
+
+			server.Stop();
+		}
+	}
+}
