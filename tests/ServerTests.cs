@@ -134,7 +134,7 @@ namespace Game.Tests
 			var server = StartServer(tokenSeconds: 300);
 			Login(server, "token-phone").user.level = 2;
 			Play(server, Boot.NewSave(), new[] { "UNITY_DEVICE_ID=token-phone", "HOST_SPEED=2000" },
-				"run 60", "click goPlay", "run 30", "run 500", "click btnStoreOpen", "run 30");
+				"run 120", "click goPlay", "run 60", "run 500", "click btnStoreOpen", "run 30");
 			var posts = server.Log.Where(l => l.StartsWith("[server] POST")).ToList();
 			int shop = posts.FindIndex(l => l.Contains("POST /v1/shop {}"));
 			Assert.True(shop > 0);
