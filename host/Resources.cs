@@ -23,6 +23,7 @@ namespace Host
 			if (name.StartsWith("Popup")) Add<CanvasGroup>(go);
 			Ingame(name, go);
 			Lives(name, go);
+			End(name, go);
 			if (name == "GameRetryBoard") Add<CanvasGroup>(go);
 			if (name.StartsWith("NEWPOP_") || name.StartsWith("eff_")) Add<ParticleSystem>(go);
 			if (name.StartsWith("Furniture_")) {
@@ -64,6 +65,32 @@ namespace Host
 			foreach (var b in new[] { setting.btnBgm, setting.btnSFX, setting.btnHelp, setting.btnQuit }) b.transform.SetParent(setting.mainPanel.transform, false);
 			foreach (var image in new[] { setting.imageBGMOn, setting.imageBGMOff }) image.transform.SetParent(setting.btnBgm.transform, false);
 			foreach (var image in new[] { setting.imageSFXOn, setting.imageSFXOff }) image.transform.SetParent(setting.btnSFX.transform, false);
+		}
+
+		// The level-end popups: the backdrop image each fades as child(0), the panels they fade, the goals of the
+		// out-of-moves popup, the booster slots of the retry board, one picture per unlockable item.
+		static void End(string name, GameObject go)
+		{
+			var popup = go.GetComponent<DorteRia.AbstractPopup>();
+			if (new[] { "PopupGameQuit", "PopupGameFail", "PopupItemUnlocked" }.Contains(name)) Make(go, "bgBlack", typeof(Image)).transform.SetSiblingIndex(0);
+			foreach (var panel in new[] { "slidePanel", "coinContainer" }) {
+				var field = popup?.GetType().GetField(panel);
+				if (field?.FieldType == typeof(GameObject) && name != "PopupGameFail") Add<CanvasGroup>((GameObject)field.GetValue(popup));
+			}
+			if (popup is DorteRia.PopupIngameOutOfMoves moves)
+				for (int i = 0; i < 4; i++) {
+					var condition = Make(moves.slidePanel, "condition" + i);
+					moves._listClearConditionContainer.Add(condition);
+					moves._listClearConditionImages.Add(Make(condition, "icon", typeof(Image)).GetComponent<Image>());
+					moves._listClearConditionCounts.Add(Make(condition, "count", typeof(Text)).GetComponent<Text>());
+					moves._listClearConditionChecks.Add(Make(condition, "check"));
+				}
+			else if (popup is DorteRia.PopupItemUnlocked unlocked)
+				unlocked.goList = new[] { 11, 12, 21, 22, 23 }.Select(i => Make(unlocked.slidePanel, "item" + i)).ToArray();
+			else if (name == "GameRetryBoard") {
+				var board = go.GetComponent<DorteRia.GameRetryBoard>();
+				board.goBoosterIcon = Enumerable.Range(0, 3).Select(i => ItemSlot<DorteRia.BoosterItemSlot>(Make(go, "booster" + i)).gameObject).ToArray();
+			}
 		}
 
 		// What the ingame popups and prefabs read by structure.
@@ -113,6 +140,9 @@ namespace Host
 			}
 			case "eff_boxpop":
 				Add<Animator>(go);
+				break;
+			case "ClearCondition": // the check shows only when the goal is reached
+				go.GetComponent<ClearCondition>().iconCheck.SetActive(false);
 				break;
 			}
 		}
