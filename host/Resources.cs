@@ -67,17 +67,20 @@ namespace Host
 			foreach (var image in new[] { setting.imageSFXOn, setting.imageSFXOff }) image.transform.SetParent(setting.btnSFX.transform, false);
 		}
 
-		// The level-end popups: the backdrop image each fades as child(0), the panels they fade, the goals of the
-		// out-of-moves popup, the booster slots of the retry board, one picture per unlockable item.
+		// The level-end popups: the backdrop image they fade as child(0), the panels they fade, the goals of the
+		// out-of-moves popup, one picture per unlockable item, the booster slots of the retry board.
 		static void End(string name, GameObject go)
 		{
-			var popup = go.GetComponent<DorteRia.AbstractPopup>();
-			if (new[] { "PopupGameQuit", "PopupGameFail", "PopupItemUnlocked" }.Contains(name)) Make(go, "bgBlack", typeof(Image)).transform.SetSiblingIndex(0);
-			foreach (var panel in new[] { "slidePanel", "coinContainer" }) {
-				var field = popup?.GetType().GetField(panel);
-				if (field?.FieldType == typeof(GameObject) && name != "PopupGameFail") Add<CanvasGroup>((GameObject)field.GetValue(popup));
-			}
-			if (popup is DorteRia.PopupIngameOutOfMoves moves)
+			if (name == "PopupGameQuit" || name == "PopupGameFail" || name == "PopupItemUnlocked") Make(go, "bgBlack", typeof(Image)).transform.SetSiblingIndex(0);
+			switch (go.GetComponent<DorteRia.AbstractPopup>()) {
+			case DorteRia.PopupGameQuit quit: Add<CanvasGroup>(quit.slidePanel); break;
+			case DorteRia.PopupLevelCompleteSlide slide: Add<CanvasGroup>(slide.coinContainer); break;
+			case DorteRia.PopupItemUnlocked unlocked:
+				Add<CanvasGroup>(unlocked.slidePanel);
+				unlocked.goList = new[] { 11, 12, 21, 22, 23 }.Select(i => Make(unlocked.slidePanel, "item" + i)).ToArray();
+				break;
+			case DorteRia.PopupIngameOutOfMoves moves:
+				Add<CanvasGroup>(moves.slidePanel);
 				for (int i = 0; i < 4; i++) {
 					var condition = Make(moves.slidePanel, "condition" + i);
 					moves._listClearConditionContainer.Add(condition);
@@ -85,12 +88,10 @@ namespace Host
 					moves._listClearConditionCounts.Add(Make(condition, "count", typeof(Text)).GetComponent<Text>());
 					moves._listClearConditionChecks.Add(Make(condition, "check"));
 				}
-			else if (popup is DorteRia.PopupItemUnlocked unlocked)
-				unlocked.goList = new[] { 11, 12, 21, 22, 23 }.Select(i => Make(unlocked.slidePanel, "item" + i)).ToArray();
-			else if (name == "GameRetryBoard") {
-				var board = go.GetComponent<DorteRia.GameRetryBoard>();
-				board.goBoosterIcon = Enumerable.Range(0, 3).Select(i => ItemSlot<DorteRia.BoosterItemSlot>(Make(go, "booster" + i)).gameObject).ToArray();
+				break;
 			}
+			if (name == "GameRetryBoard")
+				go.GetComponent<DorteRia.GameRetryBoard>().goBoosterIcon = Enumerable.Range(0, 3).Select(i => ItemSlot<DorteRia.BoosterItemSlot>(Make(go, "booster" + i)).gameObject).ToArray();
 		}
 
 		// What the ingame popups and prefabs read by structure.

@@ -44,7 +44,8 @@ namespace Game.Tests
 		static readonly string[] YellowSwap = { "press 56 -105", "move 126 -105", "release 126 -105", "run 4" };
 
 		static string[] Cmds(params string[][] parts) => parts.SelectMany(p => p).ToArray();
-		static string[] Looks(string output) => output.Split("> look").Skip(1).ToArray();
+		// The screens printed by each `look`, each up to the next command.
+		static string[] Looks(string output) => output.Split("> look").Skip(1).Select(l => l.Split("\n> ")[0]).ToArray();
 		static int Blocks(string look) => Regex.Matches(look, "NORMAL_SPINE\\(Clone\\) @").Count;
 
 		[Fact]

@@ -29,7 +29,6 @@ namespace DorteRia
                 _keyList.Add(resourcename_);
             }
 
-            if (resourcename_ == "POPUP_SLATE") System.Console.WriteLine("DBG get f=" + UnityEngine.Time.frameCount + " " + System.Environment.StackTrace.Split((char)10)[2]);
             return targetObject7imposible;
         }
 
@@ -37,7 +36,6 @@ namespace DorteRia
         {
             if (null != gameobject_)
             {
-                if (gameobject_.name.StartsWith("POPUP_SLATE")) System.Console.WriteLine("DBG release " + System.Environment.StackTrace.Split((char)10)[3] + " f=" + UnityEngine.Time.frameCount);
                 gameobject_.SetActive(false);
                 gameobject_.transform.SetParent(this.transform, false);
             }

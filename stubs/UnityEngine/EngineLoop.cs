@@ -137,13 +137,14 @@ namespace UnityEngine
 					}
 				}
 				foreach (GameObject g in tree) {
+					if (!Subtree(go).Contains(g)) continue;	// moved out by an OnDestroy before: it lives on
 					foreach (Component c in g.components.ToArray()) {
 						if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
 					}
 				}
 				if (go.transform.parent == null) SceneManager.RemoveRoot(go);
 				else go.transform.parent.children.Remove(go.transform);
-				foreach (GameObject g in tree) {
+				foreach (GameObject g in Subtree(go)) {
 					foreach (Component c in g.components) {
 						if (c is MonoBehaviour mb) Forget(mb);
 						c.destroyed = true;
