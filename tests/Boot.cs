@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -42,6 +43,25 @@ namespace Game.Tests
 		}
 
 		public static readonly string[] FirstRun = { "run 8", "click goPlay", "run 4", "type inputName Alice", "click btnOk", "run 6" };
+
+		// A save past the first run (Alice, 5 lives, 200 jewels, 3 of each item), made once; tests play on copies.
+		public static readonly Lazy<string> Lobby = new Lazy<string>(() => { var save = NewSave(); Play(save, FirstRun); return save; });
+
+		public static string Copy(string save)
+		{
+			var copy = NewSave();
+			foreach (var file in Directory.GetFiles(save, "*", SearchOption.AllDirectories)) {
+				var to = Path.Combine(copy, Path.GetRelativePath(save, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(to));
+				File.Copy(file, to);
+			}
+			return copy;
+		}
+
+		public static string[] Cmds(params string[][] parts) => parts.SelectMany(p => p).ToArray();
+
+		// The screens printed by each `look`, each up to the next command.
+		public static string[] Looks(string output) => output.Split("> look").Skip(1).Select(l => l.Split("\n> ")[0]).ToArray();
 	}
 
 	public class StartTests

@@ -15,17 +15,10 @@ namespace Game.Tests
 	// the yellow swap (56,-105)<->(126,-105) spends the only move; 16: no colour three times, so no move and no shuffle.
 	public class EndTests
 	{
-		static readonly Lazy<string> Base = new Lazy<string>(() => { var save = Boot.NewSave(); Boot.Play(save, Boot.FirstRun); return save; });
-
 		// A copy of a save past the first run (Alice, 5 lives, 200 jewels, 3 of each item), at level gid.
 		static string SaveAt(int gid, Action<JsonObject> edit = null)
 		{
-			var save = Boot.NewSave();
-			foreach (var file in Directory.GetFiles(Base.Value, "*", SearchOption.AllDirectories)) {
-				var to = Path.Combine(save, Path.GetRelativePath(Base.Value, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(to));
-				File.Copy(file, to);
-			}
+			var save = Boot.Copy(Boot.Lobby.Value);
 			var path = Path.Combine(save, "playerprefs.json");
 			var prefs = JsonNode.Parse(File.ReadAllText(path)).AsObject();
 			prefs["bud"] = Regex.Replace((string)prefs["bud"], "\"gid\":\\d+", "\"gid\":" + gid);
@@ -43,18 +36,15 @@ namespace Game.Tests
 		static readonly string[] RedSwap = { "press 56 35", "move 126 35", "release 126 35" };
 		static readonly string[] YellowSwap = { "press 56 -105", "move 126 -105", "release 126 -105", "run 4" };
 
-		static string[] Cmds(params string[][] parts) => parts.SelectMany(p => p).ToArray();
-		// The screens printed by each `look`, each up to the next command.
-		static string[] Looks(string output) => output.Split("> look").Skip(1).Select(l => l.Split("\n> ")[0]).ToArray();
 		static int Blocks(string look) => Regex.Matches(look, "NORMAL_SPINE\\(Clone\\) @").Count;
 
 		[Fact]
 		public void ClearingALevel_CompleteSlideFinaleReward_ThenTheLobbyAddsTheCoinsTheLevelTheLifeAndShowsTheUnlock()
 		{
 			var save = SaveAt(14);
-			var output = Boot.Play(save, Cmds(Start, RedSwap, new[] { "run 3", "look", "run 2.4" },
+			var output = Boot.Play(save, Boot.Cmds(Start, RedSwap, new[] { "run 3", "look", "run 2.4" },
 				Enumerable.Repeat(new[] { "run 0.4", "look" }, 5).SelectMany(c => c).ToArray(), new[] { "run 2", "look", "run 5", "look" }));
-			var looks = Looks(output);
+			var looks = Boot.Looks(output);
 			Assert.Contains("PopupLevelCompleteSlide(Clone)", looks[0]);
 			Assert.Contains("tfCoin \"500\"", looks[0]);
 			// the finale: the two moves left become specials on the board, 20 coins each
@@ -80,8 +70,8 @@ namespace Game.Tests
 		public void OutOfMoves_FiveMoreMovesForTheirPrice_AForbiddenItemStaysLocked()
 		{
 			var save = SaveAt(15);
-			var output = Boot.Play(save, Cmds(Start, new[] { "look" }, YellowSwap, new[] { "look", "click btnAddMoves", "run 5", "look" }));
-			var looks = Looks(output);
+			var output = Boot.Play(save, Boot.Cmds(Start, new[] { "look" }, YellowSwap, new[] { "look", "click btnAddMoves", "run 5", "look" }));
+			var looks = Boot.Looks(output);
 			Assert.Matches("slot1\\s+goLocked", looks[0]);
 			Assert.Contains("button1 [button off]", looks[0]);
 
@@ -108,13 +98,13 @@ namespace Game.Tests
 			psi.Environment["GAME_SERVER_URL"] = server.Url;
 			psi.Environment["HOST_SPEED"] = "10";
 			using var process = Process.Start(psi);
-			foreach (var c in Cmds(new[] { "run 20", "click goPlay", "run 4", "type inputName Alice", "click btnOk", "run 6", "type inputField jewel 50", "click btnEnter",
+			foreach (var c in Boot.Cmds(new[] { "run 20", "click goPlay", "run 4", "type inputName Alice", "click btnOk", "run 6", "type inputField jewel 50", "click btnEnter",
 					"type inputField gid 15", "click btnEnter", "click playBtn", "run 2", "click buttonPlay", "run 6" }, YellowSwap, new[] { "click btnAddMoves", "run 3", "look", "quit" }))
 				process.StandardInput.WriteLine(c);
 			var output = process.StandardOutput.ReadToEnd();
 			process.WaitForExit();
 			Assert.DoesNotContain("[Error]", output);
-			var looks = Looks(output);
+			var looks = Boot.Looks(output);
 			Assert.Contains("PopupJewelShop(Clone)", looks[0]);
 			Assert.Contains("tfJewelCount \"50\"", looks[0]);
 			Assert.Contains("textMove \"0\"", looks[0]);
@@ -124,10 +114,10 @@ namespace Game.Tests
 		public void GivingUp_TheRetryBoardRetriesWithAnotherLife_OrGoesBackWithTheLifeLost_TheLastLifeLeadsToTheLifeShop()
 		{
 			var save = SaveAt(15);
-			var output = Boot.Play(save, Cmds(Start, YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "look",
+			var output = Boot.Play(save, Boot.Cmds(Start, YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "look",
 				"click btnRetry", "run 8", "look" },
 				YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "click GameRetryBoard(Clone)/btnClose", "run 6", "look" }));
-			var looks = Looks(output);
+			var looks = Boot.Looks(output);
 			Assert.Matches("GameRetryBoard\\(Clone\\)[\\s\\S]*btnRetry \\[button\\][\\s\\S]*tfTitle \"Scene #15\"", looks[0]);
 			Assert.Contains("LIFE_SPENT 1 {PLAYER_ACTION=Game Over", output);
 			Assert.Contains("LEVEL_FAILED 1 {LEVEL_RANGE_50=1-50, LEVEL_NUMBER=15", output);
@@ -145,7 +135,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(timers);
 			File.WriteAllText(Path.Combine(timers, "DateTime.xml"), "<dateTime>" + DateTime.UtcNow.ToString("o") + "</dateTime>");
 			File.WriteAllText(Path.Combine(timers, "SerializableList.TimerItem.xml"), "<ArrayOfTimerItem><TimerItem><id>1999999997</id><remainSeconds>1800</remainSeconds></TimerItem></ArrayOfTimerItem>");
-			var none = Boot.Play(last, Cmds(Start, YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "click btnRetry", "run 6", "look" }));
+			var none = Boot.Play(last, Boot.Cmds(Start, YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "click btnRetry", "run 6", "look" }));
 			Assert.Contains("LIFE_NO_MORE_LIVES", none);
 			Assert.Contains("[scene Lobby]", Boot.Screen(none));
 			Assert.Contains("PopupLifeShop(Clone)", Boot.Screen(none));
@@ -156,12 +146,12 @@ namespace Game.Tests
 		public void QuittingMidLevel_FromTheQuitButtonOrTheSettings_TheQuitPopupThenTheFailPopup_ARetryTakesTheBoostersPicked()
 		{
 			var save = SaveAt(14);
-			var output = Boot.Play(save, Cmds(Start, new[] {
+			var output = Boot.Play(save, Boot.Cmds(Start, new[] {
 				"click buttonQuit", "run 2", "look", "click PopupGameQuit(Clone)/btnClose", "run 2", "look",
 				"click buttonQuit", "run 2", "click PopupGameQuit(Clone)/btnQuit", "run 4", "look", "click GameRetryBoard(Clone)/booster1/btnItem", "click btnRetry", "run 8", "look",
 				"click btnMain", "run 1", "click mainPanel/btnQuit", "run 2", "look", "click PopupGameQuit(Clone)/btnQuit", "run 4",
 				"click GameRetryBoard(Clone)/btnClose", "run 6", "look" }));
-			var looks = Looks(output);
+			var looks = Boot.Looks(output);
 			Assert.Contains("PopupGameQuit(Clone)", looks[0]);
 			// closed: play goes on, nothing spent
 			Assert.DoesNotContain("PopupGameQuit", looks[1]);
@@ -183,8 +173,8 @@ namespace Game.Tests
 		[Fact]
 		public void NoPossibleMoveAndNoShuffle_FailsTheLevel()
 		{
-			var output = Boot.Play(SaveAt(16), Cmds(Start, new[] { "run 3", "look", "run 6", "look" }));
-			var looks = Looks(output);
+			var output = Boot.Play(SaveAt(16), Boot.Cmds(Start, new[] { "run 3", "look", "run 6", "look" }));
+			var looks = Boot.Looks(output);
 			Assert.Contains("PopupIngameNoPossibleMoves(Clone)", looks[0]);
 			Assert.Contains("PopupGameFail(Clone)", looks[1]);
 			Assert.Contains("LEVEL_FAILED 1 {LEVEL_RANGE_50=1-50, LEVEL_NUMBER=16", output);
@@ -195,12 +185,12 @@ namespace Game.Tests
 		public void Hammers_NoneLeftOpensTheShop_SingleClearsOneBlock_CrossARowAndAColumn_NoMoveSpent_TappedAgainCancels()
 		{
 			var save = SaveAt(14, Items(11, 0));
-			var output = Boot.Play(save, Cmds(Start, new[] {
+			var output = Boot.Play(save, Boot.Cmds(Start, new[] {
 				"click slot0/btnItem", "run 1", "look", "click btnBuy", "run 3", "look",
 				"click slot0/btnItem", "run 0.5", "press 126 105", "release 126 105", "run 4", "look",
 				"click slot1/btnItem", "run 0.5", "click slot1/btnItem", "run 0.5", "look",
 				"click slot1/btnItem", "run 0.5", "press 56 -35", "release 56 -35", "run 5", "look" }));
-			var looks = Looks(output);
+			var looks = Boot.Looks(output);
 			Assert.Matches("PopupItemShop\\(Clone\\)[\\s\\S]*item11[\\s\\S]*tfPrice \"60\"", looks[0]);
 			Assert.Matches("slot0\\s+btnItem \\[button\\]\\s+goInfo\\s+count \"3\"", looks[1]);
 			Assert.Contains("INGAME_ITEM_EARNED 1 {HOW_MANY_ITEMS=3, EARNED_BY=Purchased with Jewels, ITEM_TYPE=SINGLE_HAMMER", output);
@@ -229,7 +219,7 @@ namespace Game.Tests
 			var save = SaveAt(14, Items(21, 0));
 			var output = Boot.Play(save, "run 8", "click goPlay", "run 6", "click playBtn", "run 2", "click booster0/btnItem", "run 1", "look",
 				"click btnBuy", "run 3", "click playBtn", "run 2", "look", "click booster0/btnItem", "click buttonPlay", "run 8", "look");
-			var looks = Looks(output);
+			var looks = Boot.Looks(output);
 			Assert.Matches("PopupItemShop\\(Clone\\)[\\s\\S]*item21", looks[0]);
 			Assert.Matches("booster0\\s+btnItem \\[button\\]\\s+goInfo\\s+count \"3\"", looks[1]);
 			Assert.Contains("NUMBER_OF_BOOSTERS_USED=1", output);

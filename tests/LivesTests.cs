@@ -17,15 +17,8 @@ namespace Game.Tests
 		static readonly string[] SkipTutorial = { "click btnNext", "run 1", "click btnNext", "run 3" };
 		static readonly string[] Swap = { "press 21 0", "move 91 0", "release 91 0", "run 3", "look" };
 
-		static string[] Cmds(params string[][] parts) => parts.SelectMany(p => p).ToArray();
-
 		// A save past the first run (Alice, 5 lives, 200 jewels).
-		static string Save()
-		{
-			var save = Boot.NewSave();
-			Boot.Play(save, Boot.FirstRun);
-			return save;
-		}
+		static string Save() => Boot.Copy(Boot.Lobby.Value);
 
 		static JsonObject Prefs(string save) => JsonNode.Parse(File.ReadAllText(Path.Combine(save, "playerprefs.json"))).AsObject();
 
@@ -45,8 +38,6 @@ namespace Game.Tests
 				+ string.Concat(timers.Select(t => $"<TimerItem><id>{t.id}</id><remainSeconds>{t.remain}</remainSeconds></TimerItem>")) + "</ArrayOfTimerItem>");
 		}
 
-		static string[] Looks(string output) => output.Split("> look").Skip(1).ToArray();
-
 		[Fact]
 		public void LivesComeBackForTheTimeClosedAndWhileRunning_TheBarCountsDownToFull()
 		{
@@ -54,8 +45,8 @@ namespace Game.Tests
 			// 2 lives, the next due in 30 min, left 1 h 29 min 30 s ago: two lives came back, the next is due in 30 s
 			SetPrefs(save, p => p["life_count"] = 2);
 			SetTimers(save, 5370, (LifeTimer, 1800));
-			var output = Boot.Play(save, Cmds(ToLobby, new[] { "look", "run 20", "look" }));
-			var looks = Looks(output);
+			var output = Boot.Play(save, Boot.Cmds(ToLobby, new[] { "look", "run 20", "look" }));
+			var looks = Boot.Looks(output);
 			Assert.Contains("tfLifeCount \"4\"", looks[0]);
 			Assert.Matches("tfTimer @\\(-2,0\\) \"00:1[0-9]\"", looks[0]);
 			Assert.Matches("send id=3 delay=4[0-9]s title=Your lives are full! message=Jennifer is ready for the next scene. Come and play!", output);
@@ -76,7 +67,7 @@ namespace Game.Tests
 		public void ALifeIsSpentPerLevel_NoneWhileUnlimitedLivesRun()
 		{
 			var save = Save();
-			var output = Boot.Play(save, Cmds(ToLobby, StartLevel));
+			var output = Boot.Play(save, Boot.Cmds(ToLobby, StartLevel));
 			Assert.Contains("PLAYER_LIFE_REMAINS=4,", output);
 			Assert.Equal(4, (int)Prefs(save)["life_count"]);
 
@@ -88,8 +79,8 @@ namespace Game.Tests
 				p["ItemUser"] = items.ToJsonString();
 			});
 			SetTimers(save, 0, (UnlimitedTimer, 3600));
-			output = Boot.Play(save, Cmds(ToLobby, new[] { "look" }, StartLevel));
-			var bar = Looks(output)[0];
+			output = Boot.Play(save, Boot.Cmds(ToLobby, new[] { "look" }, StartLevel));
+			var bar = Boot.Looks(output)[0];
 			Assert.Contains("goUnlimited", bar);
 			Assert.DoesNotContain("tfLifeCount", bar);
 			Assert.Matches("tfTimer @\\(-2,0\\) \"59:[0-9][0-9]\"", bar);
@@ -103,8 +94,8 @@ namespace Game.Tests
 			var save = Save();
 			SetPrefs(save, p => p["life_count"] = 0);
 			SetTimers(save, 0, (LifeTimer, 1700));
-			var output = Boot.Play(save, Cmds(ToLobby, new[] { "click playBtn", "run 2", "look", "click btnLife", "run 2", "look" }));
-			var looks = Looks(output);
+			var output = Boot.Play(save, Boot.Cmds(ToLobby, new[] { "click playBtn", "run 2", "look", "click btnLife", "run 2", "look" }));
+			var looks = Boot.Looks(output);
 			Assert.Contains("tfTitle \"Need more lives?\"", looks[0]);
 			Assert.Contains("tfPrice \"90\"", looks[0]);
 			Assert.Contains("tfCount \"0\"", looks[0]);
@@ -122,7 +113,7 @@ namespace Game.Tests
 				p["bud"] = bud.ToJsonString();
 			});
 			SetTimers(save, 0, (LifeTimer, 1700));
-			output = Boot.Play(save, Cmds(ToLobby, new[] { "click playBtn", "run 2", "click btnLife", "run 2", "look" }));
+			output = Boot.Play(save, Boot.Cmds(ToLobby, new[] { "click playBtn", "run 2", "click btnLife", "run 2", "look" }));
 			Assert.DoesNotContain("LIFE_PURCHASED", output);
 			Assert.Contains("tfLifeCount \"0\"", Boot.Screen(output));
 			Assert.Contains("tfJewelCount \"50\"", Boot.Screen(output));
@@ -133,7 +124,7 @@ namespace Game.Tests
 		public void RemindersCarryThePlayersName_TheSettingTurnsThemOffAndOn_RenameRenamesThem()
 		{
 			var save = Save();
-			var output = Boot.Play(save, Cmds(ToLobby, new[] { "click btnSetting", "run 2", "look", "click btnNotification", "run 1" }));
+			var output = Boot.Play(save, Boot.Cmds(ToLobby, new[] { "click btnSetting", "run 2", "look", "click btnNotification", "run 1" }));
 			Assert.Contains("send id=4 delay=86400s title=Alice misses you! message=Your trailer is waiting.\nCome back and decorate!", output);
 			Assert.Contains("send id=10 delay=604800s title=It's been a week! message=Alice and the crew miss you. Come back to the set!", output);
 			Assert.Contains("tfVersion \"1.3.15\"", Boot.Screen(output));
@@ -144,11 +135,11 @@ namespace Game.Tests
 			Assert.DoesNotContain("send id=", off);
 
 			// off is kept: nothing is scheduled at the next start; on again schedules them; a rename while on reschedules
-			output = Boot.Play(save, Cmds(ToLobby, new[] { "click btnSetting", "run 2", "look", "click btnNotification", "run 1",
+			output = Boot.Play(save, Boot.Cmds(ToLobby, new[] { "click btnSetting", "run 2", "look", "click btnNotification", "run 1",
 				"click btnChangeName", "run 1", "type inputName Bob", "click btnOk", "run 1", "look" }));
 			var beforeOn = output.Split("> click btnNotification")[0];
 			Assert.DoesNotContain("send id=", beforeOn);
-			Assert.Contains("tfOnOff \"Off\"", Looks(output)[0]);
+			Assert.Contains("tfOnOff \"Off\"", Boot.Looks(output)[0]);
 			Assert.Contains("send id=5 delay=172800s title=The studio is calling! message=Alice needs your help on set.", output);
 			var afterRename = output.Split("> click btnOk")[1];
 			Assert.Contains("send id=5 delay=172800s title=The studio is calling! message=Bob needs your help on set.", afterRename);
@@ -161,18 +152,18 @@ namespace Game.Tests
 		{
 			var save = Save();
 			var output = Boot.Play(save, "run 8", "look", "click ClosedMenu", "run 1", "click BGM", "run 1", "look");
-			Assert.Contains("Container music=st_bgm_ingame_playing_1", Looks(output)[0]);
-			Assert.DoesNotContain("music=", Looks(output)[1]);
-			Assert.Matches("BGM \\[button\\]\\s+Off", Looks(output)[1]);
+			Assert.Contains("Container music=st_bgm_ingame_playing_1", Boot.Looks(output)[0]);
+			Assert.DoesNotContain("music=", Boot.Looks(output)[1]);
+			Assert.Matches("BGM \\[button\\]\\s+Off", Boot.Looks(output)[1]);
 			Assert.Equal(2, (int)Prefs(save)["sop"]);
 
 			output = Boot.Play(save, "run 8", "click ClosedMenu", "run 1", "look", "click goPlay", "run 6",
 				"click btnSetting", "run 2", "click btnBgm", "click btnSfx", "run 1", "look");
-			Assert.DoesNotContain("music=", Looks(output)[0]);
-			Assert.Matches("BGM \\[button\\]\\s+Off", Looks(output)[0]);
-			Assert.Contains("Container music=st_bgm_lobby_default", Looks(output)[1]);
-			Assert.Matches("btnBgm \\[button\\]\\s+On", Looks(output)[1]);
-			Assert.Matches("btnSfx \\[button\\]\\s+Off", Looks(output)[1]);
+			Assert.DoesNotContain("music=", Boot.Looks(output)[0]);
+			Assert.Matches("BGM \\[button\\]\\s+Off", Boot.Looks(output)[0]);
+			Assert.Contains("Container music=st_bgm_lobby_default", Boot.Looks(output)[1]);
+			Assert.Matches("btnBgm \\[button\\]\\s+On", Boot.Looks(output)[1]);
+			Assert.Matches("btnSfx \\[button\\]\\s+Off", Boot.Looks(output)[1]);
 			Assert.Equal(1, (int)Prefs(save)["sop"]);
 		}
 
@@ -180,10 +171,10 @@ namespace Game.Tests
 		public void IngameSettingsPanelPausesTheBoard_AndTogglesMusicAndSound()
 		{
 			var save = Save();
-			var output = Boot.Play(save, Cmds(ToLobby, StartLevel, SkipTutorial,
+			var output = Boot.Play(save, Boot.Cmds(ToLobby, StartLevel, SkipTutorial,
 				new[] { "click btnMain", "run 1", "click btnBgm", "click btnSFX" }, Swap,
 				new[] { "click btnMain", "run 1" }, Swap));
-			var looks = Looks(output);
+			var looks = Boot.Looks(output);
 			Assert.Contains("textMove \"20\"", looks[0]);
 			Assert.Matches("btnBgm \\[button\\]\\s+imageBGMOff", looks[0]);
 			Assert.Matches("btnSFX \\[button\\]\\s+imageSFXOff", looks[0]);

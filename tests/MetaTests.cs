@@ -24,7 +24,7 @@ namespace Game.Tests
 
 		// From Owned: coins by the cheat, the Lamp and the Table bought, the complete popup, the end script, the roadmap.
 		static readonly Lazy<(string save, string output)> Cleared = new Lazy<(string, string)>(() => {
-			var save = Copy(Owned.Value.save);
+			var save = Boot.Copy(Owned.Value.save);
 			var output = Boot.Play(save, Start.Concat(new[] {
 				"type inputField coin 5000", "click btnEnter", "run 1.5", "look",
 				"click " + Lamp, "click infoBtn", "run 1", "click btnConfirm", "run 2", "click btnNext", "run 2",
@@ -34,27 +34,10 @@ namespace Game.Tests
 			return (save, output);
 		});
 
-		static string Copy(string save)
-		{
-			var copy = Boot.NewSave();
-			foreach (var file in Directory.GetFiles(save, "*", SearchOption.AllDirectories)) {
-				var target = Path.Combine(copy, Path.GetRelativePath(save, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(target));
-				File.Copy(file, target);
-			}
-			return copy;
-		}
-
-		// The screens printed by the `look`s of an output, in order.
-		static string[] Screens(string output)
-		{
-			return output.Split("> look").Skip(1).ToArray();
-		}
-
 		[Fact]
 		public void StartScript_PlaysStepByStepWithThePlayersName_ThenTheRoomShowsLockedIcons()
 		{
-			var screens = Screens(Owned.Value.output);
+			var screens = Boot.Looks(Owned.Value.output);
 			Assert.Contains("tfScript \"So this is my trailer...\\nIt looks so empty!\"", screens[0]);
 			Assert.Contains("contentCanvasGroup alpha=0", screens[0]);
 			Assert.Contains("tfScript \"Welcome to the studio, Alice!\\nLet's make it feel like home.\"", screens[1]);
@@ -67,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void BuyingAPiece_TooFewCoinsLocksIt_ElseStyleIsPickedAndCoinsGoDown_AndItStaysAfterARestart()
 		{
-			var screens = Screens(Owned.Value.output);
+			var screens = Boot.Looks(Owned.Value.output);
 			Assert.Contains("anim=IC_LOCK", screens[3]);
 			Assert.Contains("guideTxt \"Clear this level to earn coins!\"", screens[3]);
 			Assert.Contains("txt \"500\"", screens[3]);
@@ -77,7 +60,7 @@ namespace Game.Tests
 			Assert.Contains("txt \"0\"", screens[6]);
 			Assert.Single(Owned.Value.output.Split('\n'), l => l.StartsWith("[FB.LogAppEvent] META_BUY_FURNITURE "));
 
-			var later = Boot.Screen(Boot.Play(Copy(Owned.Value.save), Start.Append("look").ToArray())).Replace("\r", "");
+			var later = Boot.Screen(Boot.Play(Boot.Copy(Owned.Value.save), Start.Append("look").ToArray())).Replace("\r", "");
 			Assert.Contains("Furniture_1_1(Clone) @(-300,-200)\n            B", later);
 			Assert.Contains("tfProgress \"1/3\"", later);
 			Assert.Contains("txt \"0\"", later);
@@ -87,9 +70,9 @@ namespace Game.Tests
 		[Fact]
 		public void PressAndReleaseOnAnOwnedPiece_ChangesItsStyle()
 		{
-			var output = Boot.Play(Copy(Owned.Value.save), Start.Concat(new[] {
+			var output = Boot.Play(Boot.Copy(Owned.Value.save), Start.Concat(new[] {
 				"press -300 -200", "release -300 -200", "run 1", "look", "click btnTypeC", "click btnConfirm", "run 1", "look" }).ToArray());
-			var screens = Screens(output);
+			var screens = Boot.Looks(output);
 			Assert.Contains("tfName \"Sofa\"", screens[0]);
 			Assert.Contains("btnTypeB [button off]", screens[0]);
 			Assert.Contains("META_CHANGE_FURNITURE 1 {TRAILER_STAGE_NUMBER=1, TRAILER_FURNITURE_ID=1, TRAILER_FRUNITURE_ORDER=3,", output);
@@ -100,10 +83,10 @@ namespace Game.Tests
 		[Fact]
 		public void CancellingTheBoard_BuysNothing_AndKeepsTheOwnedStyle()
 		{
-			var output = Boot.Play(Copy(Owned.Value.save), Start.Concat(new[] {
+			var output = Boot.Play(Boot.Copy(Owned.Value.save), Start.Concat(new[] {
 				"type inputField coin 900", "click btnEnter", "click " + Lamp, "click infoBtn", "run 1", "click btnTypeC", "click btnCancel", "run 1", "look",
 				"press -300 -200", "release -300 -200", "run 1", "click btnTypeA", "click btnCancel", "run 1", "look" }).ToArray());
-			var screens = Screens(output).Select(s => s.Replace("\r", "")).ToArray();
+			var screens = Boot.Looks(output).Select(s => s.Replace("\r", "")).ToArray();
 			Assert.DoesNotContain("Furniture_1_2", screens[0]);
 			Assert.Contains("tfName \"Lamp\"", screens[0]);
 			Assert.Contains("txt \"900\"", screens[0]);
@@ -116,7 +99,7 @@ namespace Game.Tests
 		public void BuyingTheLastPiece_CompletesTheEpisode_EndScriptThenRoadmapWithTheNextEpisodeOpen()
 		{
 			var output = Cleared.Value.output;
-			var screens = Screens(output);
+			var screens = Boot.Looks(output);
 			Assert.Contains("txt \"5,000\"", screens[0]);
 			Assert.Contains("tfTitle \"Episode 1 Complete!\"", screens[1]);
 			Assert.Contains("tfProgress \"Complete!\"", screens[1]);
@@ -130,7 +113,7 @@ namespace Game.Tests
 			Assert.Matches(@"poster_ep002\(Clone\)\s+btnWatch \[button\]", screens[3]);
 
 			// the new episode's room opens with its start script
-			var next = Boot.Screen(Boot.Play(Copy(Cleared.Value.save), Start.Append("look").ToArray()));
+			var next = Boot.Screen(Boot.Play(Boot.Copy(Cleared.Value.save), Start.Append("look").ToArray()));
 			Assert.Contains("Trailer_2(Clone)", next);
 			Assert.Contains("tfScript \"Alice, a new film starts today.\"", next);
 			Assert.Contains("lobbyBGImg sprite=lobby_bg_2", next);
@@ -139,11 +122,11 @@ namespace Game.Tests
 		[Fact]
 		public void Roadmap_SwipeToAClearedEpisode_WatchItsRoom_ThenLeaveBackToTheCurrentOne()
 		{
-			var output = Boot.Play(Copy(Cleared.Value.save), Start.Concat(new[] {
+			var output = Boot.Play(Boot.Copy(Cleared.Value.save), Start.Concat(new[] {
 				"click btnNext", "run 1", "click btnNext", "run 1", "click btnNext", "run 5",
 				"click roadmapBtn", "run 8", "press 0 0", "move 100 0", "release 200 0", "run 1", "look",
 				"click btnWatch", "run 6", "look", "click roadmapBtn", "run 8", "click btnQuit", "run 6", "look" }).ToArray());
-			var screens = Screens(output);
+			var screens = Boot.Looks(output);
 			Assert.Matches(@"poster_ep001\(Clone\)\s+goAward\s+btnWatch \[button\]", screens[0]);	// centred after the swipe
 			Assert.Contains("poster_ep002(Clone) @(400,0)", screens[0]);
 			Assert.Contains("Trailer_1(Clone)", screens[1]);
@@ -158,7 +141,7 @@ namespace Game.Tests
 		[Fact]
 		public void LobbyCheat_ANumberPlaysThatLevel()
 		{
-			var output = Boot.Play(Copy(Owned.Value.save), Start.Concat(new[] { "type inputField 2", "click btnEnter", "run 6", "look" }).ToArray());
+			var output = Boot.Play(Boot.Copy(Owned.Value.save), Start.Concat(new[] { "type inputField 2", "click btnEnter", "run 6", "look" }).ToArray());
 			Assert.Contains("[scene IngameScene]", Boot.Screen(output));
 		}
 	}

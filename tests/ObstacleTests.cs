@@ -11,18 +11,15 @@ namespace Game.Tests
 	// The boards are 7x7: cell (c,r) is at screen (-189+70c, -350+70r), row 8 the top. Runs repeat exactly.
 	public class ObstacleTests
 	{
-		static readonly Lazy<string> Lobby = new Lazy<string>(() => { var s = Boot.NewSave(); Boot.Play(s, Boot.FirstRun); return s; });
-
 		// The looks of a run of level gid, from the player's first turn.
 		static string[] Play(int gid, params string[] commands)
 		{
-			var save = Boot.NewSave();
-			foreach (var f in Directory.GetFiles(Lobby.Value)) File.Copy(f, Path.Combine(save, Path.GetFileName(f)));
+			var save = Boot.Copy(Boot.Lobby.Value);
 			var prefs = Path.Combine(save, "playerprefs.json");
 			File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), "\\\\\"gid\\\\\":\\d+", "\\\"gid\\\":" + gid));
 			var start = new[] { "run 8", "click goPlay", "run 6", "click playBtn", "run 2", "click buttonPlay", "run 8", "click btnNext", "click btnNext", "run 3" };
 			var output = Boot.Play(save, start.Concat(commands).ToArray());
-			return output.Split("> look").Skip(1).ToArray();
+			return Boot.Looks(output);
 		}
 
 		static int X(int c) => -189 + 70 * c;

@@ -76,6 +76,7 @@ namespace Game.Tests
 			Assert.Contains(server.Log, l => l.Contains("POST /v1/config"));
 			Assert.Contains(server.Log, l => l.Contains("POST /v1/user/" + user.uid + "/update {\"coin\":500,\"level\":1,\"jewel\":200"));
 			Assert.Equal(1, user.level);
+			Assert.Equal("Alice", user.nickname);
 			Assert.Equal(3, user.boosters[21]);
 			Assert.Contains(server.Log, l => l.StartsWith("[webhook] {\"body\":\"["));
 
@@ -158,6 +159,56 @@ namespace Game.Tests
 			Assert.Equal(440, user.jewel);
 			Assert.Equal(3, user.boosters[21]);
 			Assert.Equal(new[] { "booster 21 for 60 jewels" }, user.purchases);
+			server.Stop();
+		}
+
+		[Fact]
+		public void ClearingALevel_SendsTheLevelEndThenTheFurnitureBought()
+		{
+			var server = StartServer();
+			var output = Play(server, Boot.NewSave(), new string[0], FirstRun.Concat(new[] {
+				"click btnNext", "run 1", "click btnNext", "run 1", "click btnNext", "run 5",
+				"click icon_1/prefabIcon(Clone)/selectBtn", "click infoBtn", "run 1", "click btnTypeB", "click btnConfirm", "run 2", "click btnNext", "run 2",
+				"type inputField gid 14", "click btnEnter", "click playBtn", "run 2", "click buttonPlay", "run 6",
+				"press 56 35", "move 126 35", "release 126 35", "run 15" }).ToArray());
+			Assert.Contains("LEVEL_CLEARED 1 {LEVEL_RANGE_50=1-50, LEVEL_NUMBER=14", output);
+			var user = Assert.Single(server.Users.Values);
+			var posts = server.Log.Where(l => l.StartsWith("[server] POST")).ToList();
+			// both sent at once (DataSyncManager.OnLevelCleared): they may arrive in either order
+			Assert.Contains(posts, l => l.Contains("POST /v1/game/end {\"uid\":" + user.uid + ",\"level\":15,\"coin\":540,\"jewel\":200,\"move\":2,\"success\":true"));
+			Assert.Contains(posts, l => l.Contains("/furniture/batch {\"coin\":540,"));
+			Assert.Equal((15, 540), (user.level, user.coin));
+			Assert.Equal("2,0,0,0,0", (string)user.furniture[1]["ptype"]);
+			server.Stop();
+		}
+
+		[Fact]
+		public void BuyingAHammerFiveMovesAndLivesWithJewels_ReportsEachPurchase()
+		{
+			var server = StartServer();
+			var (user, _) = Login(server, "shop-phone");
+			(user.level, user.jewel, user.nickname) = (15, 500, "Alice");
+			(user.items[11], user.items[12]) = (0, 3);
+			var save = Boot.NewSave();
+			var settings = new[] { "UNITY_DEVICE_ID=shop-phone" };
+			var output = Play(server, save, settings, ToLobby.Concat(new[] { "click playBtn", "run 2", "click buttonPlay", "run 6",
+				"click slot0/btnItem", "run 1", "click btnBuy", "run 3", "press 56 -105", "move 126 -105", "release 126 -105", "run 4", "click btnAddMoves", "run 5", "look" }).ToArray());
+			Assert.Contains("textMove \"5\"", Boot.Screen(output));
+			Assert.Contains("INGAME_ITEM_EARNED 1 {HOW_MANY_ITEMS=3, EARNED_BY=Purchased with Jewels, ITEM_TYPE=SINGLE_HAMMER, ITEM_PRICE_IN_JEWEL=60, NUMBER_OF_THIS_ITEM_IN_STOCK=0,", output);
+
+			// no lives left (the next due in 28 min): the life shop sells a full set
+			var prefs = Path.Combine(save, "playerprefs.json");
+			var edited = JsonNode.Parse(File.ReadAllText(prefs)).AsObject();
+			edited["life_count"] = 0;
+			File.WriteAllText(prefs, edited.ToJsonString());
+			File.WriteAllText(Path.Combine(save, "LocalData", "DateTime.xml"), "<dateTime>" + DateTime.UtcNow.ToString("o") + "</dateTime>");
+			File.WriteAllText(Path.Combine(save, "LocalData", "SerializableList.TimerItem.xml"),
+				"<ArrayOfTimerItem><TimerItem><id>1999999997</id><remainSeconds>1700</remainSeconds></TimerItem></ArrayOfTimerItem>");
+			var lobby = Boot.Screen(Play(server, save, settings, ToLobby.Concat(new[] { "click playBtn", "run 2", "click btnLife", "run 3", "look" }).ToArray()));
+			Assert.Contains("tfLifeCount \"5\"", lobby);
+			Assert.Contains("tfJewelCount \"260\"", lobby);
+			Assert.Equal(new[] { "item 11 for 60 jewels", "move for 90 jewels", "life 51 for 90 jewels" }, user.purchases);
+			Assert.Equal((260, 3), (user.jewel, user.items[11]));
 			server.Stop();
 		}
 

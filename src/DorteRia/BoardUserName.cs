@@ -32,6 +32,7 @@ namespace DorteRia
 			}
 
 			SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.UpdateUserName(name);
+			Singleton<NetworkManager>.Instance.NickName(name);
 			SingletonForGameObject<AppEventManager>.Instance.UserNameInput(name);
 
 			if (_onSave != null)
