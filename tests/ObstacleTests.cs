@@ -207,6 +207,12 @@ namespace Game.Tests
 			Assert.Equal(At(looks[0], 3, 6), At(looks[1], 3, 4));
 			Assert.Equal(At(looks[0], 3, 7), At(looks[1], 3, 6));
 
+			// level 17: row 2 falls east, fed by column 0; the magenta swapped into (3,2) runs east to the end of the row
+			looks = Play(17, new[] { "look" }.Concat(Swap(4, 2, 3, 2)).ToArray());
+			Assert.Equal("magenta", At(looks[0], 4, 2));
+			Assert.Equal("magenta", At(looks[1], 6, 2));
+			Assert.Equal(At(looks[0], 0, 2), At(looks[1], 3, 2));
+
 			// level 12: the generator on top of column 3 makes iced blocks (3 layers) and reds
 			looks = Play(12, Swap(2, 4, 3, 4));
 			Assert.Contains(Enumerable.Range(2, 7).Select(r => At(looks[0], 3, r)), v => Regex.IsMatch(v, "ICE:ICE[A-Z]+_3"));

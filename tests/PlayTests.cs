@@ -187,7 +187,7 @@ namespace Game.Tests
 				.Concat(Enum.GetNames(typeof(E_TileLayeredType)).Select(n => "Y" + n))
 				.Concat(Enum.GetNames(typeof(E_Blocktype)).Except(new[] { "BONUSBOMB", "BIGBONUSBOMB", "TOYBALL" }).Select(n => "B" + n))
 				.Concat(Enum.GetNames(typeof(E_BlockLayeredType)).Select(n => "L" + n))
-				.Concat(new[] { "D-1", "D2", "goal B", "goal L", "goal Y", "goal M", "system B", "system G", "system C" })
+				.Concat(new[] { "D-1", "D1", "D2", "D3", "goal B", "goal L", "goal Y", "goal M", "system B", "system G", "system C" })
 				.Where(k => k != "TNONE");
 			Assert.Empty(expected.Except(seen));
 		}
