@@ -21,12 +21,17 @@ namespace Game.Tests
 
 		public static string Play(string save, params string[] commands)
 		{
+			return Play(save, new[] { "GAME_SERVER_URL=http://127.0.0.1:9/v1", "HOST_SPEED=5" }, commands);
+		}
+
+		// With settings ("NAME=value"), later ones overriding earlier ones.
+		public static string Play(string save, string[] settings, string[] commands)
+		{
 			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
 				RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
 			};
 			psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = save;
-			psi.Environment["GAME_SERVER_URL"] = "http://127.0.0.1:9/v1";
-			psi.Environment["HOST_SPEED"] = "5";
+			foreach (var s in settings) psi.Environment[s.Split('=')[0]] = s.Substring(s.IndexOf('=') + 1);
 			using var process = Process.Start(psi);
 			foreach (var c in commands) process.StandardInput.WriteLine(c);
 			process.StandardInput.WriteLine("quit");

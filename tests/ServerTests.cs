@@ -30,20 +30,7 @@ namespace Game.Tests
 		// Boot.Play with the server's URL and extra settings ("NAME=value").
 		static string Play(Server server, string save, string[] settings, params string[] commands)
 		{
-			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
-				RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false,
-			};
-			psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = save;
-			psi.Environment["GAME_SERVER_URL"] = server.Url;
-			psi.Environment["HOST_SPEED"] = "10";
-			foreach (var s in settings) psi.Environment[s.Split('=')[0]] = s.Substring(s.IndexOf('=') + 1);
-			using var process = Process.Start(psi);
-			foreach (var c in commands) process.StandardInput.WriteLine(c);
-			process.StandardInput.WriteLine("quit");
-			var output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
-			Assert.DoesNotContain("[Error]", output);
-			return output;
+			return Boot.Play(save, new[] { "GAME_SERVER_URL=" + server.Url, "HOST_SPEED=10" }.Concat(settings).ToArray(), commands);
 		}
 
 		static JsonObject Post(Server server, string path, string body, string token = null)
