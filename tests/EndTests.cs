@@ -43,7 +43,8 @@ namespace Game.Tests
 		{
 			var save = SaveAt(14);
 			var output = Boot.Play(save, Boot.Cmds(Start, RedSwap, new[] { "run 3", "look", "run 2.4" },
-				Enumerable.Repeat(new[] { "run 0.4", "look" }, 5).SelectMany(c => c).ToArray(), new[] { "run 2", "look", "run 5", "look" }));
+				Enumerable.Repeat(new[] { "run 0.4", "look" }, 5).SelectMany(c => c).ToArray(), new[] { "run 2", "look", "run 5", "look",
+				"click btnClaim", "run 3", "click playBtn", "run 2", "click buttonPlay", "run 8", "look" }));
 			var looks = Boot.Looks(output);
 			Assert.Contains("PopupLevelCompleteSlide(Clone)", looks[0]);
 			Assert.Contains("tfCoin \"500\"", looks[0]);
@@ -64,6 +65,9 @@ namespace Game.Tests
 			Assert.Contains("LEVEL_CLEARED 1 {LEVEL_RANGE_50=1-50, LEVEL_NUMBER=14, COIN_EARNED_TOTAL=540, COIN_BONUS=40", output);
 			Assert.Contains("\"gid\":15", Prefs(save));
 			Assert.Contains("\"coin\":1040", Prefs(save));
+			// the next level starts from the lobby
+			Assert.Contains("LEVEL_STARTED 1 {LEVEL_RANGE_50=1-50, LEVEL_NUMBER=15", output);
+			Assert.Equal(16, Blocks(looks[8]));
 		}
 
 		[Fact]

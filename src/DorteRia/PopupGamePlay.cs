@@ -112,6 +112,7 @@ namespace DorteRia
             _charAni.SetActive(true);
 
             _slateAni = SingletonForGameObject<CharacterFactory>.Instance.GetCharacter("POPUP_SLATE");
+            _slateAni.SetActive(true);
             _slateAni.transform.SetParent(goSlateContainer.transform);
             _slateAni.transform.localPosition = Utils.v3Zero;
             _slateAni.transform.localScale = Utils.v3One;
