@@ -1,9 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -91,23 +88,11 @@ namespace Game.Tests
 		[Fact]
 		public void OutOfMovesWithTooFewJewels_OpensTheJewelShop()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			var server = new GameServer.Server(port, 86400);
-			server.Start();
-			var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) { RedirectStandardInput = true, RedirectStandardOutput = true };
-			psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = Boot.NewSave();
-			psi.Environment["GAME_SERVER_URL"] = server.Url;
-			psi.Environment["HOST_SPEED"] = "10";
-			using var process = Process.Start(psi);
-			foreach (var c in Boot.Cmds(new[] { "run 20", "click goPlay", "run 4", "type inputName Alice", "click btnOk", "run 6", "type inputField jewel 50", "click btnEnter",
-					"type inputField gid 15", "click btnEnter", "click playBtn", "run 2", "click buttonPlay", "run 6" }, YellowSwap, new[] { "click btnAddMoves", "run 3", "look", "quit" }))
-				process.StandardInput.WriteLine(c);
-			var output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
-			Assert.DoesNotContain("[Error]", output);
+			var server = ServerTests.StartServer();
+			var save = SaveAt(15, p => p["bud"] = Regex.Replace((string)p["bud"], "\"credit\":\\d+", "\"credit\":50"));
+			var output = ServerTests.Play(server, save, new string[0], Boot.Cmds(new[] { "run 20", "click goPlay", "run 6", "click playBtn", "run 2", "click buttonPlay", "run 6" },
+				YellowSwap, new[] { "click btnAddMoves", "run 3", "look" }));
+			server.Stop();
 			var looks = Boot.Looks(output);
 			Assert.Contains("PopupJewelShop(Clone)", looks[0]);
 			Assert.Contains("tfJewelCount \"50\"", looks[0]);

@@ -187,6 +187,23 @@ namespace Game.Tests
 			Assert.Contains("NOTIFICATION_FEEDBACK 1 {NOTIFICATION_TYPE=Daily 24}", output);
 		}
 
+		[Fact]
+		public void APaidJewelPack_IsCreditedFromTheServersAnswer_OnScreenAndInTheSave()
+		{
+			InProcess.Boot();
+			int before = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.credit;
+			AppStore.Store.SetPaid("st_price_tier_015");
+			var output = InProcess.Capture(() => {
+				foreach (var line in new[] { "click btnStoreOpen", "run 4", "click product2/btnBuy", "run 4", "look" }) Host.Session.Execute(line, Console.Out);
+			});
+			// the third pack: 550 jewels in the server's product list
+			Assert.Contains(InProcess.Server.Log, l => l.Contains("/shop/buy/jewel") && l.Contains("\"pay_cnt\":1"));
+			Assert.Contains("tfJewelCount \"" + (before + 550).ToString("#,##0") + "\"", Game.Tests.Boot.Screen(output));
+			var save = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH"), "playerprefs.json"));
+			Assert.Contains("\\\"credit\\\":" + (before + 550), save);
+			Assert.Contains("JEWEL_EARNED 1 {PLAYER_JEWEL_BALANCE_BEFORE_EVENT=" + before + ", HOW_MANY_JEWELS=550, EARNED_BY=Purchased with Real Money,", output);
+		}
+
 		static string Info(JsonElement message, string title)
 		{
 			return message.GetProperty("connectInfo").EnumerateArray().First(i => i.GetProperty("title").GetString() == title).GetProperty("description").GetString();
@@ -247,22 +264,23 @@ namespace Game.Tests
 			}
 		}
 
-		// The game run inside the test process, for the events whose callers need other jobs (a level,
-		// the shops) or a new member (VERIFY answering newmember=1, which needs the game server).
+		// The game run inside the test process against the stand-in server, for the events whose callers need other jobs
+		// (a level, the shops) or a new member (VERIFY answering newmember=1), and for a purchase that only a test may pay.
 		static class InProcess
 		{
 			static readonly object _lock = new object();
 			static string _bootOutput;
+			public static GameServer.Server Server;
 
 			// Boots once: a new member's first run to the lobby, its script, then a furniture icon clicked twice.
 			public static string Boot()
 			{
 				lock (_lock) {
 					if (_bootOutput == null) {
+						Server = ServerTests.StartServer();
 						Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Game.Tests.Boot.NewSave());
-						Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9/v1");
+						Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
 						Environment.SetEnvironmentVariable("HOST_SPEED", "20");
-						GameConfig.IS_NEWMEMBER = true;
 						_bootOutput = Capture(() => {
 							var writer = Console.Out;
 							Host.Session.Start();

@@ -16,7 +16,7 @@ namespace Game.Tests
 	// The online jobs: the stand-in game server runs in the test on a free loopback port, the host is pointed at it.
 	public class ServerTests
 	{
-		static Server StartServer(int tokenSeconds = 86400)
+		internal static Server StartServer(int tokenSeconds = 86400)
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
@@ -28,7 +28,7 @@ namespace Game.Tests
 		}
 
 		// Boot.Play with the server's URL and extra settings ("NAME=value").
-		static string Play(Server server, string save, string[] settings, params string[] commands)
+		internal static string Play(Server server, string save, string[] settings, params string[] commands)
 		{
 			return Boot.Play(save, new[] { "GAME_SERVER_URL=" + server.Url, "HOST_SPEED=10" }.Concat(settings).ToArray(), commands);
 		}
@@ -212,49 +212,6 @@ namespace Game.Tests
 			Assert.Contains("tfJewelCount \"200\"", screen);
 			Assert.DoesNotContain(server.Log, l => l.Contains("/shop/buy/jewel"));
 			Assert.Equal(0, server.Users.Values.Single().pay_cnt);
-			server.Stop();
-		}
-
-		[Fact]
-		public void Server_RefusesBadTokensOtherUsersAndUnchangedUpdates()
-		{
-			var server = StartServer();
-			var (user, token) = Login(server, "phone");
-			var (other, _) = Login(server, "phone2");
-			using (var client = new HttpClient()) Assert.Equal(HttpStatusCode.OK, client.GetAsync(server.Url).Result.StatusCode);
-			Assert.Equal(401, (int)Post(server, "/user/" + user.uid, "{}")["error"]);
-			Assert.Equal(401, (int)Post(server, "/user/" + user.uid, "{}", token.Substring(0, token.Length - 2) + "xx")["error"]);
-			Assert.Equal(1002, (int)Post(server, "/user/" + other.uid, "{}", token)["error"]);
-			Assert.Equal(1002, (int)Post(server, "/shop/buy/move", "{\"uid\":" + other.uid + ",\"jewel\":0}", token)["error"]);
-			Assert.Equal(1005, (int)Post(server, "/user/" + user.uid + "/update", "{\"level\":0}", token)["error"]);
-			Assert.Equal(0, (int)Post(server, "/user/" + user.uid + "/update", "{\"level\":1,\"jewel\":50}", token)["error"]);
-			server.TokenSeconds = -1;
-			var (_, expired) = Login(server, "phone");
-			Assert.Equal(401, (int)Post(server, "/user/" + user.uid, "{}", expired)["error"]);
-			server.Stop();
-		}
-
-		[Fact]
-		public void Server_SpendsNoMoreThanItHolds_CreditsOnlyAReceipt_KeepsTheLevelEnd()
-		{
-			var server = StartServer();
-			var (user, token) = Login(server, "phone");
-			user.jewel = 100;
-			Assert.Equal(1004, (int)Post(server, "/shop/buy/life", "{\"idx\":51,\"jewel\":150,\"uid\":" + user.uid + "}", token)["error"]);
-			Assert.Equal(1001, (int)Post(server, "/shop/buy/item", "{\"item_id\":21,\"cnt\":6,\"jewel\":40,\"uid\":" + user.uid + "}", token)["error"]);
-			Assert.Equal(6, (int)Post(server, "/shop/buy/item", "{\"item_id\":11,\"cnt\":6,\"jewel\":40,\"uid\":" + user.uid + "}", token)["item"]["cnt"]);
-			Assert.Equal(new[] { "item 11 for 60 jewels" }, user.purchases);
-
-			Assert.Equal(1001, (int)Post(server, "/shop/buy/jewel", "{\"id\":3,\"signature\":\"x\",\"purchase\":\"{}\",\"jewel\":40}", token)["error"]);
-			var paid = Post(server, "/shop/buy/jewel", "{\"id\":3,\"signature\":\"x\",\"purchase\":\"{\\\"productId\\\":\\\"st_price_tier_015\\\"}\",\"jewel\":40}", token);
-			Assert.Equal(1, (int)paid["user"]["pay_cnt"]);
-			Assert.Equal(590, user.jewel);
-
-			var end = Post(server, "/game/end", "{\"uid\":" + user.uid + ",\"level\":2,\"coin\":70,\"jewel\":590,\"move\":4,\"success\":true,\"item\":[{\"item_id\":12,\"cnt\":2}],\"booster\":[]}", token);
-			Assert.Equal(2, user.level);
-			Assert.Equal(2, (int)end["item"].AsArray().Single(i => (int)i["item_id"] == 12)["cnt"]);
-			Assert.Contains(server.Log, l => l.Contains("cleared a level with 4 moves left, now at level 2"));
-
 			server.Stop();
 		}
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace DorteRia {
-	// the tester's input box in the lobby: "<level>" plays that level, "gid N" sets the level, "coin N" / "jewel N" adds coins / jewels
+	// the tester's input box in the lobby: "<level>" plays that level, "gid N" sets the level, "coin N" adds coins
 	public class LobbyCheat : MonoBehaviour {
 		public InputField inputField;
 		public Button btnEnter;
@@ -35,10 +35,6 @@ namespace DorteRia {
 				case "coin":
 					bsUser.UpdateForDebugger(value, true);
 					uiManager.uiTopCoinBar.SetValue(bsUser.coin);
-					break;
-				case "jewel":
-					bsUser.UpdateForDebugger(value, false);
-					uiManager.uiTopJewelBar.SetValue(bsUser.credit);
 					break;
 			}
 		}
