@@ -77,6 +77,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewerAppVersion_ShowsTheUpdateNotice_ForcedWithoutAClose()
+		{
+			var server = StartServer();
+			server.Version = 32;
+			var notice = Boot.Screen(Play(server, Boot.NewSave(), new string[0], "run 10", "look"));
+			Assert.Matches("PopupNoticePositive\\(Clone\\)[\\s\\S]*btnClose \\[button\\][\\s\\S]*tfTitle \"Update Notice!\"", notice);
+			server.ForceUpdate = 1;
+			var forced = Boot.Screen(Play(server, Boot.NewSave(), new string[0], "run 10", "look"));
+			Assert.Contains("tfTitle \"Update required!\"", forced);
+			Assert.DoesNotContain("btnClose", forced);
+			server.Stop();
+		}
+
+		[Fact]
 		public void FacebookLoginOnTheTitle_VerifiesWithTheFacebookIdAndPullsThatPlayersProgress()
 		{
 			var server = StartServer();

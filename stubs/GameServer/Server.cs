@@ -29,6 +29,7 @@ namespace GameServer
 		public List<string> Log { get { lock (this) return new List<string>(_log); } }   // each packet and answer, as printed
 		public TextWriter Output;
 		public int TokenSeconds;
+		public int Version = 31, ForceUpdate;   // the app version /config answers, and whether the update is forced (1)
 		public int Port { get; }
 		public string Url { get { return "http://127.0.0.1:" + Port + "/v1"; } }
 
@@ -102,7 +103,7 @@ namespace GameServer
 			if (!path.StartsWith("/v1/")) return Error(WRONG_PARAMS);
 			path = path.Substring(3);
 			JsonObject req = string.IsNullOrEmpty(body) ? new JsonObject() : JsonNode.Parse(body).AsObject();
-			if (path == "/config") return Ok(new JsonObject { ["config"] = new JsonObject { ["version"] = 31, ["force_update"] = 0 } });
+			if (path == "/config") return Ok(new JsonObject { ["config"] = new JsonObject { ["version"] = Version, ["force_update"] = ForceUpdate } });
 			if (path == "/auth/verify") return Verify(req);
 
 			int uid = TokenUid(authorization);
