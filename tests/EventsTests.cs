@@ -81,6 +81,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALaunchFromANotification_IsFedBackWithItsType()
+		{
+			var output = Boot.Play(Boot.NewSave(), new[] { "GAME_SERVER_URL=http://127.0.0.1:9/v1", "HOST_SPEED=5", "NOTIFICATION_LAUNCH_ID=4" }, new[] { "run 8" });
+			Assert.Contains("NOTIFICATION_FEEDBACK 1 {NOTIFICATION_TYPE=Daily 24}", output.Split("> quit")[0]);
+		}
+
+		[Fact]
 		public void NewMemberLaunch_SessionTimeTicks_InitialItems_LoadingTime_FirstInputOnce()
 		{
 			var output = InProcess.Boot();
@@ -170,7 +177,6 @@ namespace Game.Tests
 				app.JewelSpent(ItemDefinition.ITEM_IDX_BOOSTER_PACK_TV, 10, before);
 				app.IngameItemEarned(ItemDefinition.ITEM_IDX_BOOSTER_PACK_TV, 3, "Purchased with Jewels");
 				app.JewelEarned(100, before, "Purchased with Real Money");
-				app.NotificationFeedback(4);
 			});
 			var spent = Events(output, "JEWEL_SPENT");
 			Assert.Contains("HOW_MANY_JEWELS=" + option.price_five_move + ", PLAYER_JEWEL_BALANCE_BEFORE_EVENT=" + before + ",", spent[0]);
@@ -184,7 +190,6 @@ namespace Game.Tests
 			int stock = SingletonForGameObject<DataManager>.Instance.GetUserData().itemUserData.GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_BOOSTER_PACK_TV).item_cnt;
 			Assert.Contains("ITEM_TYPE=TV, ITEM_PRICE_IN_JEWEL=" + AppEventUtil.GetItemPriceByIDX(ItemDefinition.ITEM_IDX_BOOSTER_PACK_TV, 1) + ", NUMBER_OF_THIS_ITEM_IN_STOCK=" + (stock - 3) + ",", earned);
 			Assert.Contains("PLAYER_JEWEL_BALANCE_BEFORE_EVENT=" + before + ", HOW_MANY_JEWELS=100, EARNED_BY=Purchased with Real Money,", Assert.Single(Events(output, "JEWEL_EARNED")));
-			Assert.Contains("NOTIFICATION_FEEDBACK 1 {NOTIFICATION_TYPE=Daily 24}", output);
 		}
 
 		[Fact]

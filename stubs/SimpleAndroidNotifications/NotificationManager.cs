@@ -12,9 +12,6 @@ namespace Assets.SimpleAndroidNotifications
 		public static readonly List<NotificationParams> Scheduled = new List<NotificationParams>();
 		public static readonly List<int> Cancelled = new List<int>();
 
-		// The notification the app was launched from; null for a normal launch.
-		public static NotificationCallback LaunchCallback;
-
 		public static int Send(int id, TimeSpan delay, string title, string message, Color smallIconColor) {
 			Scheduled.RemoveAll(n => n.Id == id);
 			Scheduled.Add(new NotificationParams { Id = id, Delay = delay, Title = title, Message = message, SmallIconColor = smallIconColor });
@@ -33,8 +30,10 @@ namespace Assets.SimpleAndroidNotifications
 			Console.WriteLine("[Notification] cancel all displayed");
 		}
 
+		// The notification the app was launched from: its id in the setting NOTIFICATION_LAUNCH_ID; null for a normal launch.
 		public static NotificationCallback GetNotificationCallback() {
-			return LaunchCallback;
+			string id = Environment.GetEnvironmentVariable("NOTIFICATION_LAUNCH_ID");
+			return string.IsNullOrEmpty(id) ? null : new NotificationCallback { Id = int.Parse(id) };
 		}
 	}
 }
