@@ -42,9 +42,9 @@ namespace Host
 			switch (parts[0]) {
 				case "run": RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture)); break;
 				case "click": Click(string.Join(" ", parts.Skip(1)), output); break;
-				case "press": Mouse(parts, true, true, false); break;
-				case "move": Mouse(parts, false, true, false); break;
-				case "release": Mouse(parts, false, false, true); break;
+				case "press": Mouse(parts, true, false); break;
+				case "move": Mouse(parts, false, false); break;
+				case "release": Mouse(parts, false, true); break;
 				case "key": Input.SetKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true)); EngineLoop.RunFrame(); break;
 				case "type": Type(parts[1], parts.Length > 2 ? parts[2] : "", output); break;
 				case "look": Look.Print(output); break;
@@ -54,11 +54,11 @@ namespace Host
 			return true;
 		}
 
-		static void Mouse(string[] parts, bool down, bool held, bool up)
+		static void Mouse(string[] parts, bool down, bool up)
 		{
 			var args = string.Join(" ", parts.Skip(1)).Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			var pos = new Vector3(float.Parse(args[0], CultureInfo.InvariantCulture), float.Parse(args[1], CultureInfo.InvariantCulture), 0f);
-			Input.SetMouse(pos, down, held, up);
+			Input.SetMouse(pos, down, up);
 			Pointer(pos, down, up);
 			EngineLoop.RunFrame();
 		}

@@ -1,3 +1,5 @@
+// Stand-in for Text Juicer's VertexModifier (outside code, not this game's): the base of the text effects, kept in src/
+// because its Apply takes the game assembly's CharacterData.
 using UnityEngine;
 using UnityEngine.UI;
 

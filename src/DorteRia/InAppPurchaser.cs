@@ -39,8 +39,6 @@ namespace DorteRia
 
 		public void ServerVerificationComplete(string productID_)
 		{
-			Store.Confirm(productID_);
-
 			if (null != _onPurchaseComplete)
 			{
 				_onPurchaseComplete(productID_);

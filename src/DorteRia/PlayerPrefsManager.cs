@@ -5,11 +5,8 @@ namespace DorteRia
 	public static class PlayerPrefsManager
 	{
 		// keys are kept as the game names them; the uid only names the owner of the saved data
-		private static string _strUID = string.Empty;
-
 		public static void SetUID(string strUID_)
 		{
-			_strUID = strUID_;
 		}
 
 		public static bool HasKey(string strKey_)

@@ -8,9 +8,6 @@ namespace AppStore
 		static readonly HashSet<string> _paid = new HashSet<string>();
 		static int _orderCount;
 
-		// purchases bought but not yet confirmed by the game (delivered again by a real store)
-		public static readonly List<Receipt> Pending = new List<Receipt>();
-
 		// test only: the next purchase of this product is paid
 		public static void SetPaid(string productId)
 		{
@@ -29,13 +26,7 @@ namespace AppStore
 			receipt.productId = productId;
 			receipt.purchaseData = "{\"orderId\":\"GPA." + (++_orderCount) + "\",\"productId\":\"" + productId + "\"}";
 			receipt.signature = "stand-in";
-			Pending.Add(receipt);
 			return receipt;
-		}
-
-		public static void Confirm(string productId)
-		{
-			Pending.RemoveAll(r => r.productId == productId);
 		}
 	}
 }

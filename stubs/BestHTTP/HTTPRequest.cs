@@ -15,7 +15,6 @@ namespace BestHTTP
 		readonly Dictionary<string, List<string>> _headers = new Dictionary<string, List<string>>();
 		readonly OnRequestFinishedDelegate _callback;
 		CancellationTokenSource _cts;
-		bool _aborted;
 
 		public Uri Uri { get; set; }
 		public HTTPMethods MethodType { get; set; }
@@ -66,16 +65,9 @@ namespace BestHTTP
 			}
 			CancellationTokenSource cts = new CancellationTokenSource(Timeout);
 			_cts = cts;
-			_aborted = false;
 			State = HTTPRequestStates.Processing;
 			Task.Run(() => Run(client, message, cts));
 			return this;
-		}
-
-		public void Abort() {
-			if (State != HTTPRequestStates.Processing) return;
-			_aborted = true;
-			_cts.Cancel();
 		}
 
 		public void Clear() {
@@ -97,13 +89,12 @@ namespace BestHTTP
 			try {
 				using (HttpResponseMessage answer = await client.SendAsync(message, cts.Token)) {
 					byte[] data = await answer.Content.ReadAsByteArrayAsync(cts.Token);
-					response = new HTTPResponse((int)answer.StatusCode, answer.IsSuccessStatusCode, data);
+					response = new HTTPResponse((int)answer.StatusCode, data);
 				}
 			}
 			catch (Exception e) {
 				error = e;
-				if (_aborted) state = HTTPRequestStates.Aborted;
-				else if (cts.IsCancellationRequested) state = HTTPRequestStates.TimedOut;
+				if (cts.IsCancellationRequested) state = HTTPRequestStates.TimedOut;
 				else if (e is OperationCanceledException) state = HTTPRequestStates.ConnectionTimedOut;
 				else state = HTTPRequestStates.Error;
 			}

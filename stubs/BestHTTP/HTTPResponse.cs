@@ -6,16 +6,14 @@ namespace BestHTTP
 	public class HTTPResponse
 	{
 		public int StatusCode { get; }
-		public bool IsSuccess { get; }
 		public byte[] Data { get; }
 
 		public string DataAsText {
 			get { return Data == null ? null : Encoding.UTF8.GetString(Data); }
 		}
 
-		internal HTTPResponse(int statusCode, bool isSuccess, byte[] data) {
+		internal HTTPResponse(int statusCode, byte[] data) {
 			StatusCode = statusCode;
-			IsSuccess = isSuccess;
 			Data = data;
 		}
 	}

@@ -29,26 +29,6 @@ namespace Spine
 			return entry;
 		}
 
-		// Queues after the last entry of the track; a delay <= 0 counts from the end of that entry's (current) lap.
-		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay) {
-			TrackEntry entry = NewEntry(trackIndex, animationName, loop);
-			TrackEntry last = GetCurrent(trackIndex);
-			if (last == null) {
-				SetCurrent(trackIndex, entry);
-				return entry;
-			}
-			while (last.next != null) {
-				last = last.next;
-			}
-			if (delay <= 0f) {
-				float duration = last.Animation.Duration;
-				delay += last.Loop ? duration * (1 + (int)(last.TrackTime / duration)) : Math.Max(duration, last.TrackTime);
-			}
-			entry.Delay = delay;
-			last.next = entry;
-			return entry;
-		}
-
 		// Complete fires each time a track's time passes the end of a lap (once for an entry that does not loop).
 		public void Update(float delta) {
 			for (int i = 0; i < _tracks.Count; i++) {
@@ -58,12 +38,6 @@ namespace Spine
 				while (_tracks[i] == entry && entry.TrackTime >= entry.nextComplete) {
 					entry.nextComplete = entry.Loop ? entry.nextComplete + entry.Animation.Duration : float.MaxValue;
 					if (Complete != null) Complete(entry);
-				}
-				TrackEntry next = entry.next;
-				if (_tracks[i] == entry && next != null && entry.TrackTime >= next.Delay) {
-					entry.next = null;
-					next.TrackTime = entry.TrackTime - next.Delay;
-					SetCurrent(i, next);
 				}
 			}
 		}

@@ -1,4 +1,4 @@
-// Stand-in for spine-csharp's Spine.TrackEntry: one animation playing (or queued) on a track.
+// Stand-in for spine-csharp's Spine.TrackEntry: one animation playing on a track.
 namespace Spine
 {
 	public class TrackEntry
@@ -7,8 +7,6 @@ namespace Spine
 		public int TrackIndex { get; internal set; }
 		public bool Loop { get; set; }
 		public float TrackTime { get; set; }
-		public float Delay { get; set; }
-		internal TrackEntry next;
 		internal float nextComplete;
 	}
 }

@@ -73,8 +73,7 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
 		public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
-		public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
+		public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time);
 		public void CancelInvoke() => Invokes.Cancel(this, null);
 		public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
 	}

@@ -228,14 +228,13 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string name;
 			public double due;
-			public float repeat;
 			public bool cancelled;
 		}
 
 		static readonly List<Timer> timers = new List<Timer>();
 
-		internal static void Add(MonoBehaviour owner, string name, float time, float repeat) =>
-			timers.Add(new Timer { owner = owner, name = name, due = Time.timeD + time, repeat = repeat });
+		internal static void Add(MonoBehaviour owner, string name, float time) =>
+			timers.Add(new Timer { owner = owner, name = name, due = Time.timeD + time });
 
 		internal static void Cancel(MonoBehaviour owner, string name) {
 			foreach (Timer t in timers) {
@@ -247,8 +246,7 @@ namespace UnityEngine
 		internal static void Run() {
 			foreach (Timer t in timers.ToArray()) {
 				if (t.cancelled || t.due > Time.timeD + 1e-6) continue;
-				if (t.repeat > 0f) t.due += t.repeat;
-				else t.cancelled = true;
+				t.cancelled = true;
 				if (!t.owner.destroyed) EngineLoop.CallByName(t.owner, t.name, null, false);
 			}
 			timers.RemoveAll(t => t.cancelled);

@@ -7,13 +7,12 @@ namespace UnityEngine
 	public static class Input
 	{
 		static Vector3 _mousePosition;
-		static bool _held, _down, _up;
+		static bool _down, _up;
 		static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition => _mousePosition;
 		public static int touchCount => 0;
 
-		public static bool GetMouseButton(int button) => button == 0 && _held;
 		public static bool GetMouseButtonDown(int button) => button == 0 && _down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && _up;
 		public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
@@ -21,10 +20,9 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 
 		// Host API: the mouse for the next frame.
-		public static void SetMouse(Vector3 position, bool down, bool held, bool up) {
+		public static void SetMouse(Vector3 position, bool down, bool up) {
 			_mousePosition = position;
 			_down = down;
-			_held = held;
 			_up = up;
 		}
 
@@ -39,7 +37,6 @@ namespace UnityEngine
 
 		internal static void Clear() {
 			EndFrame();
-			_held = false;
 			_mousePosition = Vector3.zero;
 		}
 	}

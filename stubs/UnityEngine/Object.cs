@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public virtual string name { get => _name; set => _name = value; }
 
-		public int GetInstanceID() => _id;
-
 		internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
 		public static bool operator ==(Object a, Object b) {

@@ -35,16 +35,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, new JValue(value));
 		public static void SetString(string key, string value) => Set(key, new JValue(value ?? ""));
 
-		public static void DeleteKey(string key) {
-			Values.Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll() {
-			Values.RemoveAll();
-			Save();
-		}
-
 		public static void Save() => File.WriteAllText(FilePath, Values.ToString());
 
 		// Stand-in only: forget the values in memory so the next use reads the file again.

@@ -28,7 +28,6 @@ namespace UnityEngine.SceneManagement
 
 		public string name => data?.name;
 		public bool isLoaded => data != null && data.isLoaded;
-		public bool IsValid() => data != null;
 
 		public GameObject[] GetRootGameObjects() => data == null ? new GameObject[0] : data.roots.ToArray();
 

@@ -11,7 +11,6 @@ namespace UnityEngine
 		static bool _inFixedStep;
 
 		public static float deltaTime => _inFixedStep ? fixedDeltaTime : (float)FrameLength;
-		public static float unscaledDeltaTime => (float)FrameLength;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time => _inFixedStep ? (_fixedSteps - 1) * fixedDeltaTime : (float)timeD;
 		public static float realtimeSinceStartup => (float)timeD;
