@@ -19,9 +19,12 @@ namespace Game.Tests
 			return dir;
 		}
 
+		// No game server (nothing answers on port 9), frames five times faster than real time.
+		public static readonly string[] Offline = { "GAME_SERVER_URL=http://127.0.0.1:9/v1", "HOST_SPEED=5" };
+
 		public static string Play(string save, params string[] commands)
 		{
-			return Play(save, new[] { "GAME_SERVER_URL=http://127.0.0.1:9/v1", "HOST_SPEED=5" }, commands);
+			return Play(save, Offline, commands);
 		}
 
 		// With settings ("NAME=value"), later ones overriding earlier ones.

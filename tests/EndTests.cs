@@ -90,7 +90,7 @@ namespace Game.Tests
 		{
 			var server = ServerTests.StartServer();
 			var save = SaveAt(15, p => p["bud"] = Regex.Replace((string)p["bud"], "\"credit\":\\d+", "\"credit\":50"));
-			var output = ServerTests.Play(server, save, new string[0], Boot.Cmds(new[] { "run 20", "click goPlay", "run 6", "click playBtn", "run 2", "click buttonPlay", "run 6" },
+			var output = ServerTests.Play(server, save, new string[0], Boot.Cmds(ServerTests.ToLobby, new[] { "click playBtn", "run 2", "click buttonPlay", "run 6" },
 				YellowSwap, new[] { "click btnAddMoves", "run 3", "look" }));
 			server.Stop();
 			var looks = Boot.Looks(output);

@@ -83,7 +83,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALaunchFromANotification_IsFedBackWithItsType()
 		{
-			var output = Boot.Play(Boot.NewSave(), new[] { "GAME_SERVER_URL=http://127.0.0.1:9/v1", "HOST_SPEED=5", "NOTIFICATION_LAUNCH_ID=4" }, new[] { "run 8" });
+			var output = Boot.Play(Boot.NewSave(), Boot.Offline.Append("NOTIFICATION_LAUNCH_ID=4").ToArray(), new[] { "run 8" });
 			Assert.Contains("NOTIFICATION_FEEDBACK 1 {NOTIFICATION_TYPE=Daily 24}", output.Split("> quit")[0]);
 		}
 

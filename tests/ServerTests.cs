@@ -50,7 +50,7 @@ namespace Game.Tests
 
 		// The boot waits for the server's answers: online starts get more time than FirstRun's.
 		static readonly string[] FirstRun = { "run 20", "click goPlay", "run 4", "type inputName Alice", "click btnOk", "run 6" };
-		static readonly string[] ToLobby = { "run 20", "click goPlay", "run 6" };
+		internal static readonly string[] ToLobby = { "run 20", "click goPlay", "run 6" };
 
 		[Fact]
 		public void OnlineStart_LogsInPushesLocalDataAhead_ThenPullsServerDataAhead()
