@@ -107,6 +107,7 @@ public class BlockLayeredBase : AbstractBlockLayeredObject
 			break;
 
 		case E_BlockLayeredState.INVINCIBLE:
+			UpdateInvincibleState(delta_);
 			break;
 
 		case E_BlockLayeredState.READYTODISPOSE:
