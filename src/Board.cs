@@ -1190,11 +1190,13 @@ public class Board
     {
         public int Compare(BoardCell x, BoardCell y)
         {
-            if(x.block != null && x.block.type == E_Blocktype.NORMAL)
+            bool xnormal = x.block != null && x.block.type == E_Blocktype.NORMAL;
+            bool ynormal = y.block != null && y.block.type == E_Blocktype.NORMAL;
+            if(xnormal == ynormal)
             {
-                return  -1;
+                return 0;
             }
-            return 0;
+            return xnormal ? -1 : 1;
         }
     }
 }
