@@ -358,7 +358,7 @@ public class BoardCell {
 	public void setNewBlock () {
 
 		// for normal play
-		if (generator != null) {
+		if (generator != null && (_presetData == null || _presetData.Count == 0)) {
 			block = generator.GenerateBlock ();
 		}
 		// for preset data
