@@ -174,7 +174,7 @@ public class ColorBombUtil : DorteRia.SingletonForGameObject<ColorBombUtil>
                 for (int j = 0,leng_p = pattern.Length; j < leng_p; j++)
                 {
                     tempindex = index + pattern[j];
-                    if (tempindex >= 0 && tempindex < grid.Length && grid[tempindex] == 0)
+                    if (tempindex >= 0 && tempindex < grid.Length && IsInsideRow(index, pattern[j]) && grid[tempindex] == 0)
                         grid[tempindex] = pivotid;
                     else
                     {
@@ -229,7 +229,7 @@ public class ColorBombUtil : DorteRia.SingletonForGameObject<ColorBombUtil>
                 for (int j = 0,leng_p = pattern.Length - 1; j < leng_p; j++)
                 {
                     tempindex = index + pattern[j];
-                    if (tempindex >= 0 && tempindex < grid.Length && grid[tempindex] == 0)
+                    if (tempindex >= 0 && tempindex < grid.Length && IsInsideRow(index, pattern[j]) && grid[tempindex] == 0)
                         grid[tempindex] = pivotid;
                     else
                     {
@@ -251,6 +251,12 @@ public class ColorBombUtil : DorteRia.SingletonForGameObject<ColorBombUtil>
                 }
             }
         }
+    }
+
+    private bool IsInsideRow(int index, int offset)
+    {
+        int col = index % _colCount + offset % _colCount;
+        return col >= 0 && col < _colCount;
     }
 
     private void RecordScore(int score, int validpatterncount)
