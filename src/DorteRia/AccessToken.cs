@@ -87,6 +87,14 @@ namespace DorteRia
 
         void OnFail()
         {
+            int n = _listWaitPacketItem.Count;
+            for (var i = 0; i < n; i++)
+            {
+                var waitItem = _listWaitPacketItem[i];
+                if (waitItem.onFail != null)
+                    waitItem.onFail();
+            }
+
             OnCommon();
         }
 
