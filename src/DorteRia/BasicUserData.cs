@@ -73,7 +73,7 @@ namespace DorteRia{
 			if(life_time < Utils.GetCurrentTimeSecondFromEpoch()){
 				life_time =Utils.GetTargetTimeSecondFromEpoch(addedSeconds_);
 			}else{
-				life_time =Utils.GetTargetTimeSecondFromEpoch(addedSeconds_ + life_time);
+				life_time = life_time + addedSeconds_;
 			}
 			SaveUserData();
 
