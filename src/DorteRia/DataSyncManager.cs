@@ -33,7 +33,10 @@ namespace DorteRia
             _authManager = SingletonForGameObject<AuthManager>.Instance;
             _bsUserData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
 
-            Singleton<NetworkManager>.Instance.UserGet(OnUserGetComplete, OnUserGetFail);
+            if (!GameConfig.IS_LOCAL)
+            {
+                Singleton<NetworkManager>.Instance.UserGet(OnUserGetComplete, OnUserGetFail);
+            }
         }
 
         private void OnUserGetComplete()
