@@ -195,6 +195,12 @@ namespace DorteRia{
 		
 		public void UpdateUnlimitedLifeCountWithServerData(int server_time_ ){
 			ItemUserDataSpec spec_ = GetItemUserDatatSpecByIDX(31);
+			if(spec_ == null) {
+				_tempList = new List<ItemUserDataSpec>(_specList);
+				ParseUnlimitedLife(0);
+				_specList =_tempList.ToArray();
+				spec_ = GetItemUserDatatSpecByIDX(31);
+			}
 			if( spec_.item_cnt < server_time_){
 				spec_.item_cnt = server_time_ ;
 			}
