@@ -68,16 +68,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PressAndReleaseOnAnOwnedPiece_ChangesItsStyle()
+		public void HoldingAnOwnedPiece_ChangesItsStyle_ATapDoesNot()
 		{
 			var output = Boot.Play(Boot.Copy(Owned.Value.save), Start.Concat(new[] {
-				"press -300 -200", "release -300 -200", "run 1", "look", "click btnTypeC", "click btnConfirm", "run 1", "look" }).ToArray());
+				"press -300 -200", "release -300 -200", "run 1", "look",
+				"press -300 -200", "run 1", "release -300 -200", "run 1", "look", "click btnTypeC", "click btnConfirm", "run 1", "look" }).ToArray());
 			var screens = Boot.Looks(output);
-			Assert.Contains("tfName \"Sofa\"", screens[0]);
-			Assert.Contains("btnTypeB [button off]", screens[0]);
+			Assert.DoesNotContain("tfName \"Sofa\"", screens[0]);	// a tap is not a long click
+			Assert.Contains("tfName \"Sofa\"", screens[1]);
+			Assert.Contains("btnTypeB [button off]", screens[1]);
 			Assert.Contains("META_CHANGE_FURNITURE 1 {TRAILER_STAGE_NUMBER=1, TRAILER_FURNITURE_ID=1, TRAILER_FRUNITURE_ORDER=3,", output);
-			Assert.Contains("Furniture_1_1(Clone) @(-300,-200) anim=FT_APPEAR\n            C", screens[1].Replace("\r", ""));
-			Assert.Contains("txt \"0\"", screens[1]);
+			Assert.Contains("Furniture_1_1(Clone) @(-300,-200) anim=FT_APPEAR\n            C", screens[2].Replace("\r", ""));
+			Assert.Contains("txt \"0\"", screens[2]);
 		}
 
 		[Fact]
@@ -85,7 +87,7 @@ namespace Game.Tests
 		{
 			var output = Boot.Play(Boot.Copy(Owned.Value.save), Start.Concat(new[] {
 				"type inputField coin 900", "click btnEnter", "click " + Lamp, "click infoBtn", "run 1", "click btnTypeC", "click btnCancel", "run 1", "look",
-				"press -300 -200", "release -300 -200", "run 1", "click btnTypeA", "click btnCancel", "run 1", "look" }).ToArray());
+				"press -300 -200", "run 1", "release -300 -200", "run 1", "click btnTypeA", "click btnCancel", "run 1", "look" }).ToArray());
 			var screens = Boot.Looks(output).Select(s => s.Replace("\r", "")).ToArray();
 			Assert.DoesNotContain("Furniture_1_2", screens[0]);
 			Assert.Contains("tfName \"Lamp\"", screens[0]);

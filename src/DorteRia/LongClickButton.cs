@@ -16,7 +16,7 @@ namespace DorteRia {
         public void OnPointerDown(PointerEventData eventData_)
         {
             _pointerDown = true;
-
+            _pointerDownTimer = 0;
         }
 
         public void OnPointerUp(PointerEventData eventData_)
@@ -28,7 +28,11 @@ namespace DorteRia {
                 return;
             }
 
-            Reset();
+            if (!_pointerDown || _pointerDownTimer < _requitredHoldTime)
+            {
+                Reset();
+                return;
+            }
 
             if (_OnLongClick != null)
                 _OnLongClick(_furnitureID, _currentType);
@@ -45,6 +49,12 @@ namespace DorteRia {
             _currentType = currentType_;
 
             _requitredHoldTime = holdTime_;
+        }
+
+        void Update()
+        {
+            if (_pointerDown)
+                _pointerDownTimer += Time.deltaTime;
         }
 
         void Reset()
