@@ -197,9 +197,16 @@ namespace Game.Tests
 		{
 			InProcess.Boot();
 			int before = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.credit;
+			// the server stops answering: the store button says the network is down, and the store opens once it is back
+			InProcess.Server.Stop();
+			var down = InProcess.Capture(() => {
+				foreach (var line in new[] { "click btnStoreOpen", "run 4", "look" }) Host.Session.Execute(line, Console.Out);
+			});
+			InProcess.Server.Start();
+			Assert.Contains("PopupNetworkDisconnected", Game.Tests.Boot.Screen(down));
 			AppStore.Store.SetPaid("st_price_tier_015");
 			var output = InProcess.Capture(() => {
-				foreach (var line in new[] { "click btnStoreOpen", "run 4", "click product2/btnBuy", "run 4", "look" }) Host.Session.Execute(line, Console.Out);
+				foreach (var line in new[] { "click PopupNetworkDisconnected(Clone)/btnClose", "run 2", "click btnStoreOpen", "run 4", "click product2/btnBuy", "run 4", "look" }) Host.Session.Execute(line, Console.Out);
 			});
 			// the third pack: 550 jewels in the server's product list
 			Assert.Contains(InProcess.Server.Log, l => l.Contains("/shop/buy/jewel") && l.Contains("\"pay_cnt\":1"));

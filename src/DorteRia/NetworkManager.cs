@@ -67,7 +67,7 @@ namespace DorteRia
             if ( SingletonForGameObject<IRVManager>.Instance.currentNetStatus == InternetReachabilityVerifier.Status.NetVerified )
             {
                 string strData = JsonUtility.ToJson(data_);
-                SendLocalPacket(filePath, strData);
+                SendLocalPacket(filePath, strData, ePacket_);
             }
         }
 
@@ -295,6 +295,10 @@ namespace DorteRia
                 ePacket_ == E_Packet.USER_INGAMEITEM_SET
               )
             {
+                if (null != request_)
+                {
+                    ExecuteOnFail(onFail_);
+                }
             }
             else
             {
