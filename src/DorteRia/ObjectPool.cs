@@ -105,7 +105,7 @@ namespace DorteRia
 
                 if (item == null)
                 {
-                    return Get();
+                    return Get(item_);
                 }
             }
             else
