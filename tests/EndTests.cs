@@ -103,11 +103,12 @@ namespace Game.Tests
 		public void GivingUp_TheRetryBoardRetriesWithAnotherLife_OrGoesBackWithTheLifeLost_TheLastLifeLeadsToTheLifeShop()
 		{
 			var save = SaveAt(15);
-			var output = Boot.Play(save, Boot.Cmds(Start, YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "look",
+			var output = Boot.Play(save, Boot.Cmds(Start, YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "look",
 				"click btnRetry", "run 8", "look" },
 				YellowSwap, new[] { "click PopupIngameOutOfMoves(Clone)/btnClose", "run 3", "click GameRetryBoard(Clone)/btnClose", "run 6", "look" }));
 			var looks = Boot.Looks(output);
 			Assert.Matches("GameRetryBoard\\(Clone\\)[\\s\\S]*btnRetry \\[button\\][\\s\\S]*tfTitle \"Scene #15\"", looks[0]);
+			Assert.Single(Regex.Matches(looks[0], "GameRetryBoard\\(Clone\\)"));	// a second tap on the closing popup does nothing
 			Assert.Contains("LIFE_SPENT 1 {PLAYER_ACTION=Game Over", output);
 			Assert.Contains("LEVEL_FAILED 1 {LEVEL_RANGE_50=1-50, LEVEL_NUMBER=15", output);
 			// the retry: the same level again, another life spent

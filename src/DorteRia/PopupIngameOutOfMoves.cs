@@ -238,7 +238,7 @@ namespace DorteRia
             else
             {
                 _onClose();
-                Hide();
+                base.Hide();
             }
 		}
 
@@ -377,6 +377,7 @@ namespace DorteRia
 
         void OnClickCancel()
         {
+            btnClose.interactable = false;
             SoundManager.Instance.sfx.Play(E_SFX.st_sfx_level_heart_brake);
             FailPopup();
         }
