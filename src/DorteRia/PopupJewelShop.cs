@@ -144,7 +144,7 @@ namespace DorteRia
         System.Collections.IEnumerator ProcessPopupOpen()
         {
             slidePanel.SetActive(true);
-            slidePanel.transform.DOMoveY(0f, 0.7f).SetEase(Ease.OutSine);
+            slidePanel.transform.DOLocalMoveY(0f, 0.7f).SetEase(Ease.OutSine);
 
             yield return YieldInstructionCache.WaitForSeconds(0.7f);
 
@@ -224,7 +224,7 @@ namespace DorteRia
         {
             btnClose.gameObject.SetActive(false);
             slidePanel.SetActive(true);
-            slidePanel.transform.DOMoveY(-720f, 0.7f).SetEase(Ease.InSine);
+            slidePanel.transform.DOLocalMoveY(-720f, 0.7f).SetEase(Ease.InSine);
             goCharContainer.transform.DOLocalMoveX(_actressHomePos.x - 600, 0.6f).SetEase(Ease.OutSine);
 
             yield return YieldInstructionCache.WaitForSeconds(0.3f);
