@@ -74,7 +74,8 @@ namespace DorteRia
 
 		void OnDestroy()
 		{
-			Release();
+			if (singletonInstance == this)
+				Release();
 		}
 	}
 }
