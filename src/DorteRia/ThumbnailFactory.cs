@@ -207,7 +207,10 @@ namespace DorteRia
             }
 
             if(true == destroy_)
+            {
                 Destroy(target);
+                _thumbnailDic.Remove(key);
+            }
             else
                 target.SetActive(false);
         }
