@@ -203,7 +203,7 @@ namespace DorteRia{
 			FurnitureParamSpec[] list_ =new FurnitureParamSpec[1];
 			
 			if(onlychanged_ && !spec_.hasChangedFormServerDataPoint()){
-				return list_;
+				return new FurnitureParamSpec[0];
 			}
 			
 			FurnitureParamSpec param_ =new FurnitureParamSpec();
