@@ -32,45 +32,60 @@ namespace DorteRia
 
 		public void AddThread(Action callback_)
 		{
-			_listUnityThread.Add(callback_);
-			_nThreadCount = _listUnityThread.Count;
+			lock (_listUnityThread)
+			{
+				_listUnityThread.Add(callback_);
+				_nThreadCount = _listUnityThread.Count;
+			}
 		}
 
 		public void AddThread(Hashtable param_, Action<Hashtable> callback_)
 		{
-			_listParameter.Add(param_);
-			_listUnityThreadParam.Add(callback_);
-			_nThreadParamCount = _listUnityThreadParam.Count;
+			lock (_listUnityThreadParam)
+			{
+				_listParameter.Add(param_);
+				_listUnityThreadParam.Add(callback_);
+				_nThreadParamCount = _listUnityThreadParam.Count;
+			}
 		}
 
 		void Update()
 		{
-			if (_nThreadCount > 0)
+			Action tempAction = null;
+			lock (_listUnityThread)
 			{
-				_nThreadCount--;
-				Action tempAction = _listUnityThread[0];
-				_listUnityThread.RemoveAt(0);
-
-				if (tempAction != null)
+				if (_nThreadCount > 0)
 				{
-					tempAction();
+					_nThreadCount--;
+					tempAction = _listUnityThread[0];
+					_listUnityThread.RemoveAt(0);
 				}
 			}
 
-			if (_nThreadParamCount > 0)
+			if (tempAction != null)
 			{
-				_nThreadParamCount--;
+				tempAction();
+			}
 
-				Action<Hashtable> tempCallback = _listUnityThreadParam[0];
-				_listUnityThreadParam.RemoveAt(0);
-
-				Hashtable tempParam = _listParameter[0];
-				_listParameter.RemoveAt(0);
-
-				if (tempCallback != null)
+			Action<Hashtable> tempCallback = null;
+			Hashtable tempParam = null;
+			lock (_listUnityThreadParam)
+			{
+				if (_nThreadParamCount > 0)
 				{
-					tempCallback(tempParam);
+					_nThreadParamCount--;
+
+					tempCallback = _listUnityThreadParam[0];
+					_listUnityThreadParam.RemoveAt(0);
+
+					tempParam = _listParameter[0];
+					_listParameter.RemoveAt(0);
 				}
+			}
+
+			if (tempCallback != null)
+			{
+				tempCallback(tempParam);
 			}
 		}
     }
