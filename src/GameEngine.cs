@@ -1669,7 +1669,6 @@ public class GameEngine : MonoBehaviour
 
     private void CustomShowStartPopupCompleted()
     {
-        PopupManager.Instance.Show<PopupIngameStartSlide>(E_Resource.PopupIngameStartSlide).Set(CustomShowStartPopupCompleted);
         _bPopupOpened = false;
     }
 
