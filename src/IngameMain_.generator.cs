@@ -216,7 +216,7 @@ public class Generator
                     case 'L':
                     {
                         var block = Singleton<GameBoardManager>.Instance.AllocBlock(E_Blocktype.NORMAL, null);
-                        var blocklayerbase = Singleton<GameBoardManager>.Instance.AllocBlockLayeredBase(E_BlockLayeredType.ICE, _listProb[i].param);
+                        var blocklayerbase = Singleton<GameBoardManager>.Instance.AllocBlockLayeredBase(_listProb[i].blocklayeredtype, _listProb[i].param);
                         block.AttachBlockLayered(blocklayerbase);
                         _listProb[i].remaincount--;
                         return block;
