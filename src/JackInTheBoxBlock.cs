@@ -1,5 +1,6 @@
 using DorteRia;
 using Spine;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class JackInTheBoxBlock : BlockBase
@@ -411,15 +412,21 @@ public class JackInTheBoxBlock : BlockBase
 
     private bool CheckDeadLockSituation(BoardCell target)
     {
+        return CheckDeadLockSituation(target, new HashSet<BoardCell>());
+    }
+
+    private bool CheckDeadLockSituation(BoardCell target, HashSet<BoardCell> visited)
+    {
         if (target == this.boardcell)
             return true;
 
         if (target == null) return false;
+        if (!visited.Add(target)) return false;
         if (target.block == null) return false;
         if (target.block.type != E_Blocktype.JACKINTHEBOX) return false;
         if ((target.block as JackInTheBoxBlock).IsInAction() == false) return false;
 
-        return CheckDeadLockSituation((target.block as JackInTheBoxBlock).GetNextTarget());
+        return CheckDeadLockSituation((target.block as JackInTheBoxBlock).GetNextTarget(), visited);
     }
 
     public BoardCell GetNextTarget()
