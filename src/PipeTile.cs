@@ -29,7 +29,15 @@ public class PipeTile : TileBase
         if (_goSkin != null)
         {
             DorteRia.Singleton<GameBoardDisplayManager>.Instance.RemoveOuterEffect(_goSkin);
-            Object.Destroy(_goSkin);
+            if (_poolItem != null)
+            {
+                DorteRia.SingletonForGameObject<IngameObjectPoolManager>.Instance.ReleaseItem(_poolItem);
+                _poolItem = null;
+            }
+            else
+            {
+                Object.Destroy(_goSkin);
+            }
             _goSkin = null;
         }
 
