@@ -19,7 +19,7 @@ public class RewardThrowEffect : GameSceneEffectBase
         start_.z = -70;
         _goContainer.transform.position = start_;
         _goContainer.transform.localScale = new Vector3(1, 1, 1);
-        isDone = true;
+        isDone = false;
     }
 
     public override void Destroy()
