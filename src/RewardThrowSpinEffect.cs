@@ -56,7 +56,7 @@ public class RewardThrowSpinEffect : GameSceneEffectBase
 
         Vector3 start = _goContainer.transform.position;
 
-        float middleX = (_v3Dest.x - start.x) * UnityEngine.Random.Range(0.4f, 0.6f);
+        float middleX = start.x + (_v3Dest.x - start.x) * UnityEngine.Random.Range(0.4f, 0.6f);
         float middleY = UnityEngine.Random.Range(200, 300);
 
         _vecPath[0] = new Vector3(start.x, start.y, -200);
