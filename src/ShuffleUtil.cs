@@ -360,6 +360,7 @@ public class ShuffleUtil
 
             result = false;
             success = true;
+            placedblocks.Clear();
 
             if (sametwonblocks != null && sametwonblocks.Count >= possiblehardshuffle.fixedmatches.Count + 1)
             {
@@ -396,7 +397,6 @@ public class ShuffleUtil
                         if (matchinfo.rowMatch > 2 || matchinfo.colMatch > 2 || matchinfo.squareBucket.Count != 0)
                         {
                             result = false;
-                            continue;
                         }
                         else
                         {
@@ -407,6 +407,7 @@ public class ShuffleUtil
                         if (result == true)
                         {
                             boardcells_.Add(targetcell);
+                            break;
                         }
                
                         else
@@ -424,7 +425,7 @@ public class ShuffleUtil
                     boardcells_.Add(fixedcell);
                 }
 
-                if (result == false && success == false)
+                if (result == false)
                 {
                     foreach (var fixedcell in possiblehardshuffle.fixedmatches)
                     {
@@ -442,8 +443,10 @@ public class ShuffleUtil
             {
                 foreach (var boardcell in boardcells_)
                 {
-                    boardcell.block.AssignBoardCell(boardcell);
+                    if (boardcell.block != null)
+                        boardcell.block.AssignBoardCell(boardcell);
                 }
+                break;
             }
         }
 
