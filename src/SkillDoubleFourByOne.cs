@@ -155,7 +155,7 @@ public class SkillDoubleFourByOne : GameSkillBase
 
 	void UpdateStep3(float delta_)
 	{
-		if (_bEffectDone)
+		if (_bStepDone && _bEffectDone)
 			Finish ();
 		_fTimer -= delta_;
 		if (_fTimer <= 0) {
