@@ -760,7 +760,7 @@ namespace DorteRia
             _lifeCount = SingletonForGameObject<LifeManager>.Instance.currentLife;
             _showBtn = _lifeCount == 0;
             btnStoreOpen.gameObject.SetActive(_showBtn);
-            tfTimer.gameObject.transform.localPosition = _showBtn ? -20f * Utils.v3Left : -2f * Utils.v3Left;
+            tfTimer.gameObject.transform.localPosition = _showBtn ? -20f * Utils.v3Right : -2f * Utils.v3Right;
         }
 
         public void EndScene()
@@ -802,7 +802,7 @@ namespace DorteRia
             {
                 _showBtn = _lifeCount == 0;
                 btnStoreOpen.gameObject.SetActive(_showBtn);
-                tfTimer.gameObject.transform.localPosition = _showBtn ? -20f * Utils.v3Left : -2f * Utils.v3Left;
+                tfTimer.gameObject.transform.localPosition = _showBtn ? -20f * Utils.v3Right : -2f * Utils.v3Right;
             }
         }
 

@@ -243,13 +243,13 @@ namespace DorteRia
       int scaleFactor = (myStatus == STATUS_CLEARED_EPI || _onClearEffect) ? 0 : -10;
       if (myStatus == STATUS_CLEARED_EPI || _onClearEffect)
       {
-        _actressTrans.localPosition = _actressPos - (1f - scale_) * 30f * Utils.v3Left + scaleFactor * Utils.v3Left;
-        _partnerTrans.localPosition = _partnerPos + (1f - scale_) * 30f * Utils.v3Left;
+        _actressTrans.localPosition = _actressPos - (1f - scale_) * 30f * Utils.v3Right + scaleFactor * Utils.v3Right;
+        _partnerTrans.localPosition = _partnerPos + (1f - scale_) * 30f * Utils.v3Right;
       }
       else
       {
-        _actressTrans.localPosition = _actressPos + (1f - scale_) * 30f * Utils.v3Left + scaleFactor * Utils.v3Left;
-        _partnerTrans.localPosition = _partnerPos - (1f - scale_) * 30f * Utils.v3Left;
+        _actressTrans.localPosition = _actressPos + (1f - scale_) * 30f * Utils.v3Right + scaleFactor * Utils.v3Right;
+        _partnerTrans.localPosition = _partnerPos - (1f - scale_) * 30f * Utils.v3Right;
       }
 
     }

@@ -101,7 +101,7 @@ namespace DorteRia
             _charAni.transform.localScale = Utils.v3One;
             _charAni.GetComponent<MeshRenderer>().sortingOrder = CharacterFactory.POPUP_LAYER;
             
-            goCharContainer.transform.localPosition = _actressHomePos - 600f * Utils.v3Left;
+            goCharContainer.transform.localPosition = _actressHomePos - 600f * Utils.v3Right;
             Spine.Unity.SkeletonAnimation sk = _charAni.GetComponent<Spine.Unity.SkeletonAnimation>();
             string skinName = Utility.UseStringBuilder("char_jennifer_{0}", Utils.GetIntFormatToThreeDigitString(UserData.FOCUSED_EPISODE));
             sk.skeleton.SetSkin(skinName);

@@ -38,7 +38,7 @@ namespace DorteRia
         private bool _showRetryBoard;
         private Spine.Unity.SkeletonAnimation _skSlate;
 
-        private Vector3 _shakePos = 30f * Utils.v3Left;
+        private Vector3 _shakePos = 30f * Utils.v3Right;
 
         public void Start()
         {

@@ -21,7 +21,7 @@ namespace DorteRia
         ItemUserDataSpec _targetSpec;
 
         private GameObject _bgBlocker;
-        private Vector3 _shakePos = 30 * Utils.v3Left;
+        private Vector3 _shakePos = 30 * Utils.v3Right;
 
 
 

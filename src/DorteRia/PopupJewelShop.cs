@@ -127,7 +127,7 @@ namespace DorteRia
             // 레이어 조정
             _charAni.GetComponent<MeshRenderer>().sortingOrder = CharacterFactory.POPUP_LAYER;
 
-            goCharContainer.transform.localPosition = _actressHomePos - 600 * Utils.v3Left;
+            goCharContainer.transform.localPosition = _actressHomePos - 600 * Utils.v3Right;
 
             SkeletonAnimation skelAni = _charAni.GetComponent<SkeletonAnimation>();
             string attachmentName = Utility.UseStringBuilder("char_jennifer_{0}", Utils.GetIntFormatToThreeDigitString(UserData.FOCUSED_EPISODE));

@@ -51,7 +51,7 @@ namespace DorteRia
             _actressAni.transform.localPosition = Utils.v3Zero;
             _actressAni.gameObject.transform.localScale = Utils.v3One;
             _actressAni.gameObject.GetComponent<MeshRenderer>().sortingOrder = CharacterFactory.POPUP_LAYER;
-            actressContainer.transform.localPosition = _actressHomePos - 600f * Utils.v3Left;
+            actressContainer.transform.localPosition = _actressHomePos - 600f * Utils.v3Right;
 
             SkeletonAnimation _actericAni = _actressAni.gameObject.GetComponent<SkeletonAnimation>();
             string resource = Utility.UseStringBuilder("char_jennifer_{0}", Utils.GetIntFormatToThreeDigitString(UserData.FOCUSED_EPISODE));
@@ -68,7 +68,7 @@ namespace DorteRia
             _actorAni.transform.localPosition = Utils.v3Zero;
             _actorAni.gameObject.GetComponent<MeshRenderer>().sortingOrder = CharacterFactory.POPUP_LAYER;
             _actorAni.gameObject.transform.localScale = Utils.v3One;
-            actorContainer.transform.localPosition = _actorHomePos + 600f * Utils.v3Left;
+            actorContainer.transform.localPosition = _actorHomePos + 600f * Utils.v3Right;
 
             SkeletonAnimation _actorAni2 = _actorAni.gameObject.GetComponent<SkeletonAnimation>();
             _actorAni2.skeleton.SetSlotsToSetupPose();

@@ -23,7 +23,7 @@ namespace DorteRia
 		private int _lifeCount;
 		private bool _isBuyType;
 
-		private Vector3 _shakePos = 30f * Utils.v3Left;
+		private Vector3 _shakePos = 30f * Utils.v3Right;
 
 		private int _nPrice = 1000;
 		private GameObject buyTypeButton;

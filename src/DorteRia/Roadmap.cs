@@ -50,10 +50,10 @@ namespace DorteRia
       SwitchLight(false);
       goDarkBlocker.transform.localPosition = blockerDepth * Utils.v3Depth;
       goCurtainTop.transform.localPosition = 140f * Utils.v3Up + Utils.v3Depth;
-      goCurtainLeft.transform.localPosition = -300f * Utils.v3Left;
-      goCurtainRight.transform.localPosition = 300f * Utils.v3Left;
+      goCurtainLeft.transform.localPosition = -300f * Utils.v3Right;
+      goCurtainRight.transform.localPosition = 300f * Utils.v3Right;
       goBackgroundStage.transform.localPosition = -500f * Utils.v3Up + 9f * Utils.v3Depth;
-      goListContainer.transform.localPosition = 1560 * Utils.v3Left + 50 * Utils.v3Depth;
+      goListContainer.transform.localPosition = 1560 * Utils.v3Right + 50 * Utils.v3Depth;
       goListContainer.transform.localScale = Utils.v3One;
       _blockerRenderer.color = blockerColor;
       SingletonForGameObject<RoadmapUIManager>.Instance.SetReady();

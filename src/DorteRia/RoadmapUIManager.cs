@@ -46,7 +46,7 @@ namespace DorteRia
 
     public void SetReadyPosition()
     {
-      quitTrans.localPosition = quitPos + -360f * Utils.v3Left;
+      quitTrans.localPosition = quitPos + -360f * Utils.v3Right;
       filmoTrans.localPosition = filmoPos + 140f * Utils.v3Up;
       challengeTrans.localPosition = challengePos + 140f * Utils.v3Up;
     }

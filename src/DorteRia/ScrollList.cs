@@ -31,12 +31,12 @@ namespace DorteRia {
 			}
 
 			_centerIdx = Mathf.Clamp(focus_, 0, _itemList.Count - 1);
-			content.localPosition = -_centerIdx * ITEM_GAP * Utils.v3Left;
+			content.localPosition = -_centerIdx * ITEM_GAP * Utils.v3Right;
 
 			for (int i = 0; i < _itemList.Count; i++) {
 				MovieSelectItem item = _itemList[i];
 				item.gameObject.SetActive(true);
-				item.transform.localPosition = i * ITEM_GAP * Utils.v3Left;
+				item.transform.localPosition = i * ITEM_GAP * Utils.v3Right;
 				item.SetCharacter();
 				item.SetDisplay();
 			}
@@ -113,7 +113,7 @@ namespace DorteRia {
 				_moveTween.Kill();
 				_moveTween = null;
 			}
-			content.localPosition = -_centerIdx * ITEM_GAP * Utils.v3Left;
+			content.localPosition = -_centerIdx * ITEM_GAP * Utils.v3Right;
 		}
 
 		public void HideCenterThreeItem() {

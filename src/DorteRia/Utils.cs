@@ -73,7 +73,7 @@ namespace DorteRia {
         public static readonly Vector3 v3One = new Vector3(1, 1, 1);
         public static readonly Vector3 v3Zero = new Vector3(0, 0, 0);
         public static readonly Vector3 v3Up = new Vector3(0, 1, 0);
-        public static readonly Vector3 v3Left = new Vector3(1, 0, 0);
+        public static readonly Vector3 v3Right = new Vector3(1, 0, 0);
         public static readonly Vector3 v3Depth = new Vector3(0, 0, 1);
         public static readonly Vector3 v3Plane = new Vector3(1, 1, 0);
 
