@@ -1,4 +1,4 @@
-// The start: does what the Unity player and the scene files did (DESIGN.md "The start").
+// The start: does what the Unity player and the scene files did.
 using System;
 using System.IO;
 

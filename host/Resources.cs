@@ -14,7 +14,7 @@ namespace Host
 			return Enum.GetNames(typeof(E)).Select(n => new AudioClip { name = n }).ToArray();
 		}
 
-		// The prefab of an E_Resource entry, carrying the components the code gets from it (jobs.md 4.2).
+		// The prefab of an E_Resource entry, carrying the components the code gets from it.
 		static GameObject Resource(string name)
 		{
 			var go = Prefab(name);
