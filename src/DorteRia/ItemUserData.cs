@@ -51,14 +51,14 @@ namespace DorteRia{
 		private void ParseSingleHammer(){
 			ItemUserDataSpec spec_;
 			spec_ =new ItemUserDataSpec();
-			spec_.ParseData(11, 1, ITEM_DEFAULT_AMOUNT);
+			spec_.ParseData(ItemDefinition.ITEM_IDX_SINGLE_HAMMER, 1, ITEM_DEFAULT_AMOUNT);
 			_tempList.Add(spec_);
 		}
 		
 		private void ParseCrossHammer(){
 			ItemUserDataSpec spec_;
 			spec_ =new ItemUserDataSpec();
-			spec_.ParseData(12, 1, ITEM_DEFAULT_AMOUNT);
+			spec_.ParseData(ItemDefinition.ITEM_IDX_CROSS_HAMMER, 1, ITEM_DEFAULT_AMOUNT);
 			_tempList.Add(spec_);
 
 		}
@@ -75,7 +75,7 @@ namespace DorteRia{
 		private void ParseUnlimitedLife(int time_=0){
 			ItemUserDataSpec spec_;
 			spec_ =new ItemUserDataSpec();
-			spec_.ParseData(31, 3, time_);
+			spec_.ParseData(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE, 3, time_);
 			_tempList.Add(spec_);
 		}
 		#endregion
@@ -109,12 +109,12 @@ namespace DorteRia{
 		
 
 		public void AddUnlimitedLifeCount(int addedSeconds_){
-			ItemUserDataSpec unlimited = GetItemUserDatatSpecByIDX(31);
+			ItemUserDataSpec unlimited = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
 			if(unlimited == null) {
 				_tempList = new List<ItemUserDataSpec>(_specList);
 				ParseUnlimitedLife(0);
 				_specList =_tempList.ToArray();
-				unlimited = GetItemUserDatatSpecByIDX(31);
+				unlimited = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
 			}
 
 
@@ -194,12 +194,12 @@ namespace DorteRia{
 		}
 		
 		public void UpdateUnlimitedLifeCountWithServerData(int server_time_ ){
-			ItemUserDataSpec spec_ = GetItemUserDatatSpecByIDX(31);
+			ItemUserDataSpec spec_ = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
 			if(spec_ == null) {
 				_tempList = new List<ItemUserDataSpec>(_specList);
 				ParseUnlimitedLife(0);
 				_specList =_tempList.ToArray();
-				spec_ = GetItemUserDatatSpecByIDX(31);
+				spec_ = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
 			}
 			if( spec_.item_cnt < server_time_){
 				spec_.item_cnt = server_time_ ;

@@ -478,7 +478,7 @@ namespace DorteRia
         public void UserUpdate()
         {
             var userData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
-            var lifeItem = SingletonForGameObject<DataManager>.Instance.GetUserData().itemUserData.GetItemUserDatatSpecByIDX(31);
+            var lifeItem = SingletonForGameObject<DataManager>.Instance.GetUserData().itemUserData.GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
             UserUpdateReq reqData = new UserUpdateReq();
             reqData.coin = userData.coin;
             reqData.level = userData.gid;
@@ -525,7 +525,7 @@ namespace DorteRia
         public void GameEnd(int leftMove_)
         {
             var userData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
-            var lifeItem = SingletonForGameObject<DataManager>.Instance.GetUserData().itemUserData.GetItemUserDatatSpecByIDX(31);
+            var lifeItem = SingletonForGameObject<DataManager>.Instance.GetUserData().itemUserData.GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
             GameEndReq reqData = new GameEndReq();
             reqData.uid = userData.ca_uid;
             reqData.level = userData.gid;
@@ -668,7 +668,7 @@ namespace DorteRia
         #endregion
 
         #region shop buy move
-        public void ShopMove(int idx_ = 41)
+        public void ShopMove(int idx_ = ItemDefinition.ITEM_IDX_FIVE_MOVE)
         {
             var userData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
             ShopMoveReq reqData = new ShopMoveReq();

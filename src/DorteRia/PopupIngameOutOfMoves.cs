@@ -306,9 +306,9 @@ namespace DorteRia
 
                 SoundManager.Instance.bgm.Play((E_BGM)(DataManager.Instance.GetUserData().basicUserData.gid%2 == 0 ? 1 : 2));
 
-                Singleton<NetworkManager>.Instance.ShopHardCurrencyItem(41);
-                SingletonForGameObject<AppEventManager>.Instance.JewelSpent(41, price, jewel);
-                SingletonForGameObject<AppEventManager>.Instance.IngameItemUsed(41);
+                Singleton<NetworkManager>.Instance.ShopHardCurrencyItem(ItemDefinition.ITEM_IDX_FIVE_MOVE);
+                SingletonForGameObject<AppEventManager>.Instance.JewelSpent(ItemDefinition.ITEM_IDX_FIVE_MOVE, price, jewel);
+                SingletonForGameObject<AppEventManager>.Instance.IngameItemUsed(ItemDefinition.ITEM_IDX_FIVE_MOVE);
                 Close();
             }
             else

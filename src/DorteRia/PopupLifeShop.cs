@@ -159,11 +159,11 @@ namespace DorteRia
                     SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.ConsumeJewel(_nPrice);
                     SingletonForGameObject<LobbyUIManager>.Instance.OnConsumeJewel();
 
-                    Singleton<NetworkManager>.Instance.ShopHardCurrencyItem(51);
+                    Singleton<NetworkManager>.Instance.ShopHardCurrencyItem(ItemDefinition.ITEM_IDX_LIFE);
 
                     SingletonForGameObject<LifeManager>.Instance.Increase(5);
                     Singleton<LocalPushManager>.Instance.SetLifeFullLocalPush();
-                    SingletonForGameObject<AppEventManager>.Instance.JewelSpent(51, _nPrice, beforeBalance);
+                    SingletonForGameObject<AppEventManager>.Instance.JewelSpent(ItemDefinition.ITEM_IDX_LIFE, _nPrice, beforeBalance);
                     SingletonForGameObject<AppEventManager>.Instance.LifePurchased(beforeBalance);
                 }
                 else
