@@ -108,7 +108,8 @@ namespace DorteRia{
 		}
 		
 
-		public void AddUnlimitedLifeCount(int addedSeconds_){
+		// the unlimited-life record, added (expired) where the saved data lacks it
+		private ItemUserDataSpec GetUnlimitedLifeSpec(){
 			ItemUserDataSpec unlimited = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
 			if(unlimited == null) {
 				_tempList = new List<ItemUserDataSpec>(_specList);
@@ -116,6 +117,11 @@ namespace DorteRia{
 				_specList =_tempList.ToArray();
 				unlimited = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
 			}
+			return unlimited;
+		}
+
+		public void AddUnlimitedLifeCount(int addedSeconds_){
+			ItemUserDataSpec unlimited = GetUnlimitedLifeSpec();
 
 
 			if(unlimited.item_cnt < Utils.GetCurrentTimeSecondFromEpoch()){
@@ -194,13 +200,7 @@ namespace DorteRia{
 		}
 		
 		public void UpdateUnlimitedLifeCountWithServerData(int server_time_ ){
-			ItemUserDataSpec spec_ = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
-			if(spec_ == null) {
-				_tempList = new List<ItemUserDataSpec>(_specList);
-				ParseUnlimitedLife(0);
-				_specList =_tempList.ToArray();
-				spec_ = GetItemUserDatatSpecByIDX(ItemDefinition.ITEM_IDX_UNLIMITED_LIFE);
-			}
+			ItemUserDataSpec spec_ = GetUnlimitedLifeSpec();
 			if( spec_.item_cnt < server_time_){
 				spec_.item_cnt = server_time_ ;
 			}
