@@ -177,7 +177,9 @@ public class ShuffleUtil
                     // 3매치는 실패 했으므로 6매치 경우 조사
 
                     var shuffleableboardCells2 = GetHardShufflePatternableBoardcell(board_, boardcells);
+                    recurrsioncount = 0;
                     List<PossibleMatchInfo> hardShufflePattern = SearchHardShufflePatterns(board_, blockcountInfo, new List<BoardCell>(shuffleableboardCells2), 0, new List<PossibleMatchInfo>());
+                    recurrsioncount = 0;
                     hardShufflePattern = SearchHardShufflePatterns(board_, blockcountInfo, new List<BoardCell>(shuffleableboardCells2), shuffleableboardCells2.Count - 1, hardShufflePattern, true);
 
                     
@@ -222,6 +224,11 @@ public class ShuffleUtil
 
     private static List<PossibleMatchInfo> SearchHardShufflePatterns(Board board_, BlockCountInfo blockcountinfo_, List<BoardCell> boardcells_, int index_, List<PossibleMatchInfo> result, bool isreverse_ = false)
     {
+        recurrsioncount++;
+
+        if (recurrsioncount >= 1000)
+            return result;
+
         if(!isreverse_)
         {
             if (index_ >= boardcells_.Count)
