@@ -20,6 +20,7 @@ public class RewardThrowEffect : GameSceneEffectBase
         _goContainer.transform.position = start_;
         _goContainer.transform.localScale = new Vector3(1, 1, 1);
         isDone = false;
+        _v3Dest = DorteRia.SingletonForGameObject<IngameScene>.Instance.UIIngame.UIClearCondition.rewardContainer.transform.position - 10.0f * DorteRia.Utils.v3Up;
     }
 
     public override void Destroy()
