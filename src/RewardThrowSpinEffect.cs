@@ -37,6 +37,7 @@ public class RewardThrowSpinEffect : GameSceneEffectBase
     }
     public override void Destroy()
     {
+        SingletonForGameObject<IngameObjectPoolManager>.Instance.ReleaseItem(_poolItem);
         base.Destroy();
     }
 
