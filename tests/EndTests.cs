@@ -135,11 +135,12 @@ namespace Game.Tests
 		[Fact]
 		public void QuittingMidLevel_FromTheQuitButtonOrTheSettings_TheQuitPopupThenTheFailPopup_ARetryTakesTheBoostersPicked()
 		{
-			var save = SaveAt(14);
+			var save = SaveAt(14, Items(21, 0));
 			var output = Boot.Play(save, Boot.Cmds(Start, new[] {
 				"click buttonQuit", "run 2", "look", "click PopupGameQuit(Clone)/btnClose", "run 2", "look",
 				"click buttonQuit", "run 2", "click PopupGameQuit(Clone)/btnQuit", "run 4", "look", "click GameRetryBoard(Clone)/booster1/btnItem", "click btnRetry", "run 8", "look",
 				"click btnMain", "run 1", "click mainPanel/btnQuit", "run 2", "look", "click PopupGameQuit(Clone)/btnQuit", "run 4",
+				"click GameRetryBoard(Clone)/booster0/btnItem", "run 2", "click PopupItemShop(Clone)/btnClose", "run 2", "look",
 				"click GameRetryBoard(Clone)/btnClose", "run 6", "look" }));
 			var looks = Boot.Looks(output);
 			Assert.Contains("PopupGameQuit(Clone)", looks[0]);
@@ -155,8 +156,11 @@ namespace Game.Tests
 			// from the ingame settings
 			Assert.Contains("PopupGameQuit(Clone)", looks[4]);
 			Assert.Equal(2, Regex.Matches(output, "LIFE_SPENT 1 \\{PLAYER_ACTION=Player Did Quit").Count);
-			Assert.Contains("[scene Lobby]", looks[5]);
-			Assert.Contains("tfLifeCount \"3\"", looks[5]);
+			// the fail popup shown again: out of fire bombs, the shop, closed, and the actress is back at her place
+			Assert.Contains("PopupGameFail(Clone)", looks[5]);
+			Assert.Matches("\n +actressContainer\n +Jennifer\\(Clone\\)", looks[5]);
+			Assert.Contains("[scene Lobby]", looks[6]);
+			Assert.Contains("tfLifeCount \"3\"", looks[6]);
 			Assert.Contains("\"item_idx\":22,\"item_type\":2,\"item_cnt\":2", Prefs(save));
 		}
 

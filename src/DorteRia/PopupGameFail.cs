@@ -38,6 +38,7 @@ namespace DorteRia
             _retryBoard = slidePanel.GetComponent<GameRetryBoard>();
             _retryBoard.OnItemPopupIn = OnItemPopupIn;
             _retryBoard.OnItemPopupOut = OnItemPopupOut;
+            _actressHomePos = actressContainer.transform.localPosition;
 
             Color c = gameObject.transform.GetChild(0).GetComponent<Image>().color;
             c.a = 0f;
@@ -92,7 +93,6 @@ namespace DorteRia
         }
         void SetCharacters()
         {
-            _actressHomePos = actressContainer.transform.localPosition;
             SetActress();
 
             _slateAni = SingletonForGameObject<CharacterFactory>.Instance.GetCharacter("POPUP_SLATE");
